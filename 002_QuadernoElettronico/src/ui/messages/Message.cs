@@ -1,0 +1,8 @@
+namespace QuadernoElettronico.ui.messages
+{
+    public class Message
+    {
+        public object Payload { get; set; }
+        public MessageType MessageType { get; set; }
+    }
+}
