@@ -1,10 +1,7 @@
 using CalviTo.config;
 using QuadernoElettronico.Common;
 using QuadernoElettronico.storage;
-using QuadernoElettronico.ui.components;
-using QuadernoElettronico.ui.dialogs;
 using QuadernoElettronico.ui.messages;
-using QuadernoElettronico.ui.view;
 using QuadernoElettronico.utils;
 using SkiaSharp.Extended.Svg;
 using SkiaSharp.Views.Desktop;
@@ -203,6 +200,7 @@ namespace QuadernoElettronico
             if (register == null)
             {
                 register = Storage.GetNewRegister();
+                register.Key = OPTIONS_KEY;
             }
             register.Value = AppOptions.Serialize();
             Storage.Update(register);
@@ -490,19 +488,28 @@ namespace QuadernoElettronico
         private void _CreateFonts(Config config)
         {
             _pfc = new PrivateFontCollection();
-            _pfc.AddFontFile("data\\Roboto.ttf");
-            RobotoLabelFont = new Font(_pfc.Families[0], (float)(this.MainControlSize.Width * FONT_RATIO_ROBOTO_LABEL), FontStyle.Regular);
-            RobotoTextFont = new Font(_pfc.Families[0], (float)(this.MainControlSize.Width * FONT_RATIO_ROBOTO_TEXT), FontStyle.Regular);
-            RobotoTextLarge = new Font(_pfc.Families[0], (float)(this.MainControlSize.Width * FONT_RATIO_ROBOTO_LARGE), FontStyle.Regular);
-            RobotoNotebook = new Font(_pfc.Families[0], (float)(this.MainControlSize.Width * FONT_RATIO_ROBOTO_NOTEBOOK), FontStyle.Regular);
+            _pfc.AddFontFile(Path.Combine("data", "Roboto.ttf"));
+            RobotoLabelFont = new Font(_UsableFamily(_pfc.Families[0]), (float)(this.MainControlSize.Width * FONT_RATIO_ROBOTO_LABEL), FontStyle.Regular);
+            RobotoTextFont = new Font(_UsableFamily(_pfc.Families[0]), (float)(this.MainControlSize.Width * FONT_RATIO_ROBOTO_TEXT), FontStyle.Regular);
+            RobotoTextLarge = new Font(_UsableFamily(_pfc.Families[0]), (float)(this.MainControlSize.Width * FONT_RATIO_ROBOTO_LARGE), FontStyle.Regular);
+            RobotoNotebook = new Font(_UsableFamily(_pfc.Families[0]), (float)(this.MainControlSize.Width * FONT_RATIO_ROBOTO_NOTEBOOK), FontStyle.Regular);
             // The Dimbo fonts below are created after this file is added to the same collection,
             // and take Families[0] from it.
-            _pfc.AddFontFile("data\\Dimbo.ttf");
-            DimboFont = new Font(_pfc.Families[0], (float)(this.MainControlSize.Width * FONT_RATIO_DIMBO));
-            DimboLarge = new Font(_pfc.Families[0], (float)(this.MainControlSize.Width * FONT_RATIO_ROBOTO_LARGE));
+            _pfc.AddFontFile(Path.Combine("data", "Dimbo.ttf"));
+            DimboFont = new Font(_UsableFamily(_pfc.Families[0]), (float)(this.MainControlSize.Width * FONT_RATIO_DIMBO));
+            DimboLarge = new Font(_UsableFamily(_pfc.Families[0]), (float)(this.MainControlSize.Width * FONT_RATIO_ROBOTO_LARGE));
 
 
 
+        }
+
+        /// <summary>
+        /// libgdiplus (Mono) cannot measure a font made from a private collection's family, so
+        /// there the family of the same name installed on the system is used.
+        /// </summary>
+        private static FontFamily _UsableFamily(FontFamily family)
+        {
+            return Type.GetType("Mono.Runtime") == null ? family : new FontFamily(family.Name);
         }
 
         /// <summary>

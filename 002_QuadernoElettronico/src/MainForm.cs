@@ -2,6 +2,7 @@ using CalviTo.interaction;
 using QuadernoElettronico.storage;
 using QuadernoElettronico.ui;
 using QuadernoElettronico.ui.messages;
+using Message = QuadernoElettronico.ui.messages.Message;
 using System;
 using System.Drawing;
 using System.Windows.Forms;

@@ -1,7 +1,6 @@
 using CalviTo.ui.controls;
 using QuadernoElettronico.storage;
 using QuadernoElettronico.ui;
-using QuadernoElettronico.ui.controls;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -152,7 +152,7 @@ namespace QuadernoElettronico.ui
                 _TestVoice();
             };
             List<System.Speech.Synthesis.InstalledVoice> enVoices =
-                Utils.GetEnabledVoices();
+                utils.Utils.GetEnabledVoices();
             // Only enabled installed voices are listed; a saved voice not in this list leaves the
             // box with no selection.
             voices.Items.AddRange(enVoices.Select((x) => x.VoiceInfo.Name).ToArray());

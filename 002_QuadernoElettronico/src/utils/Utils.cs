@@ -1,5 +1,4 @@
 using QuadernoElettronico.storage;
-using CalviTo.files;
 using System.Collections.Generic;
 using System.Linq;
 using System.Speech.Synthesis;
