@@ -28,7 +28,6 @@ namespace CalviTo.data.text
             _environment = new LightningEnvironment(path);
             _environment.MaxDatabases = 1;
             _environment.Open();
-            var txn = _environment.BeginTransaction();
         }
 
         public void Dispose()
@@ -147,6 +146,7 @@ namespace CalviTo.data.text
 
             // Dump all data to LMDB
             lmdb._DumpMapToDb(map);
+            lmdb.Dispose();
         }        
 
         public static void PopulateDBFromSQLNGrams(SQLNGrams ngrams, string path, Action<string> msgCallback = null)
@@ -206,6 +206,7 @@ namespace CalviTo.data.text
                     tx.Commit();
                 }
             }
+            lmdb.Dispose();
         }
 
         /// <summary>
