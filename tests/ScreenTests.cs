@@ -1,0 +1,209 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using QuadernoElettronico.storage;
+using QuadernoElettronico.ui;
+using Xunit;
+
+namespace QuadernoElettronico.Tests
+{
+    public class NotebookScreenTests
+    {
+        private static Class OpenFirstClass(ProgramSession session)
+        {
+            session.Click(session.All<Button>(b => b.Text == Common.Constants.CLASSE_PRIMA).Single());
+            return session.Globals.Storage.GetClasses().First(c => c.Name == Common.Constants.CLASSE_PRIMA);
+        }
+
+        private static void EnterPassword(ProgramSession session, string password)
+        {
+            Assert.IsType<PasswordCheckControl>(session.Screen);
+            session.Do(() => session.All<TextBox>().Single().Text = password);
+            session.Click(session.All<Button>(b => b.Text == "Ok").Single());
+        }
+
+        [Fact]
+        public void NotebooksAreRenamedInPlaceReadAloudAndPaged()
+        {
+            using (var session = new ProgramSession(ProgramSession.NewLicence(maxNotebooks: 10)))
+            {
+                Class klass = OpenFirstClass(session);
+                var names = session.All<TextBox>();
+                Assert.Equal(8, names.Count);
+                session.Do(() => names[0].Text = "Diario");
+                Assert.Contains(session.Globals.Storage.GetNotebooksFromClassId(klass.Id), n => n.Name == "Diario");
+
+                session.Do(() => names[0].GetType().GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(names[0], new object[] { EventArgs.Empty }));
+                session.WaitFor(() => session.Spoken().Contains("Diario"));
+
+                var pager = session.All<CalviTo.ui.controls.ControlPager>().Single();
+                Assert.Equal(8, session.Get(() => ProgramSession.Descendants(pager).OfType<NotebookPanel>().Count(p => p.Visible)));
+            }
+        }
+
+        [Fact]
+        public void NotebookOpensAtItsLastPageAndANewOneIsAddedBehindThePassword()
+        {
+            using (var session = new ProgramSession(ProgramSession.NewLicence(maxNotebooks: 9)))
+            {
+                Class klass = OpenFirstClass(session);
+                session.Click(a => a.Plus);
+                EnterPassword(session, "quaderno");
+                Assert.IsType<NotebookEditControl>(session.Screen);
+                session.Do(() => session.All<TextBox>().Single().Text = "Latino");
+                session.Click(session.All<Button>(b => (string)b.Tag == "3").Single());
+                Assert.Equal(Constants.NB_TO_COLOR["3"], session.Get(() => session.All<Button>(b => (string)b.Tag == "3").Single().BackColor));
+                session.Click(a => a.Tick);
+
+                Assert.IsType<NotebookListControl>(session.Screen);
+                Notebook added = session.Globals.Storage.GetNotebooksFromClassId(klass.Id).Single(n => n.Name == "Latino");
+                Assert.Equal("3", added.Icon);
+                Assert.Empty(session.All<Button>(b => b.Image == session.Globals.AppIcons.Plus));
+
+                session.Do(() => ProgramSession.Descendants(session.Screen).OfType<NotebookPanel>().First().GetType()
+                    .GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(ProgramSession.Descendants(session.Screen).OfType<NotebookPanel>().First(), new object[] { EventArgs.Empty }));
+                Assert.IsType<PageControl>(session.Screen);
+                Notebook first = session.Globals.Storage.GetNotebooksFromClassId(klass.Id).First();
+                Assert.Equal(1, session.Globals.Storage.GetPageById(first.LastPageId).PageNumber);
+            }
+        }
+
+        [Fact]
+        public void WrongPasswordShowsTheMessageThenTheFailureAction()
+        {
+            using (var session = new ProgramSession(ProgramSession.NewLicence()))
+            {
+                OpenFirstClass(session);
+                session.Click(a => a.Gear);
+                EnterPassword(session, "sbagliata");
+                Assert.IsType<MessageControl>(session.Screen);
+                Assert.Contains(session.All<Label>(), l => l.Text == Constants.WRONG_PASSWORD);
+                session.Click(a => a.Tick);
+                Assert.IsType<NotebookListControl>(session.Screen);
+            }
+        }
+
+        [Fact]
+        public void OptionsAreSavedToTheRegisterAndCancelRestoresTheVoice()
+        {
+            using (var session = new ProgramSession(ProgramSession.NewLicence()))
+            {
+                OpenFirstClass(session);
+                session.Click(a => a.Gear);
+                EnterPassword(session, "quaderno");
+                Assert.IsType<OptionsControl>(session.Screen);
+                Assert.Contains(session.All<TextBox>(), t => t.Text == "Licenza presente");
+
+                session.Do(() => session.All<TextBox>(t => t.Text == "quaderno").Single().Text = "nuova");
+                session.Do(() => session.All<TrackBar>(t => t.Minimum == -10).Single().Value = 4);
+                session.Click(session.All<Button>(b => b.Text == "Salva").Single());
+
+                Assert.IsType<NotebookListControl>(session.Screen);
+                Register register = session.Globals.Storage.GetRegisterByKey(Constants.OPTIONS_KEY);
+                Options saved = Options.Deserialize(register.Value);
+                Assert.Equal("nuova", saved.AdminPassword);
+                Assert.Equal(4, saved.VoiceRate);
+                Assert.Equal(4, session.Globals.SpeechSynthesizer.Rate);
+
+                session.Click(a => a.Gear);
+                EnterPassword(session, "nuova");
+                // Each change tries the voice with the options as they stood before it.
+                session.Do(() => session.All<TrackBar>(t => t.Minimum == -10).Single().Value = -3);
+                session.Do(() => session.All<TrackBar>(t => t.Minimum == -10).Single().Value = -2);
+                Assert.Equal(-3, session.Globals.SpeechSynthesizer.Rate);
+                session.Click(session.All<Button>(b => b.Text == "Annulla").Single());
+                Assert.Equal(4, session.Globals.SpeechSynthesizer.Rate);
+            }
+        }
+    }
+}
+
+namespace QuadernoElettronico.Tests
+{
+    public class PageScreenTests
+    {
+        /// <summary>Opens the first notebook of the first class at its page.</summary>
+        internal static PageControl OpenPage(ProgramSession session)
+        {
+            session.Click(session.All<Button>(b => b.Text == Common.Constants.CLASSE_PRIMA).Single());
+            NotebookPanel panel = ProgramSession.Descendants(session.Screen).OfType<NotebookPanel>().First();
+            session.Do(() => panel.GetType().GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(panel, new object[] { EventArgs.Empty }));
+            return Assert.IsType<PageControl>(session.Screen);
+        }
+
+        private static Page CurrentPage(ProgramSession session)
+        {
+            Notebook notebook = session.Globals.Storage.GetNotebooksFromClassId(
+                session.Globals.Storage.GetClasses().First().Id).First();
+            return session.Globals.Storage.GetPageById(notebook.LastPageId);
+        }
+
+        [Fact]
+        public void TitleAndTextAreSavedAndANextPageNeedsContentAndRoomInTheLicence()
+        {
+            using (var session = new ProgramSession(ProgramSession.NewLicence(maxPages: 2)))
+            {
+                OpenPage(session);
+                session.Click(a => a.Left);
+                Assert.Equal(1, CurrentPage(session).PageNumber);
+                Assert.Single(session.Globals.Storage.GetOrderedPagesByNotebookId(CurrentPage(session).NotebookId));
+
+                EmbeddedTTSControl text = session.All<EmbeddedTTSControl>().Single();
+                session.Do(() => ProgramSession.Descendants(text).OfType<TextBox>().Single().AppendText("C'era una volta"));
+                Assert.Equal("C'era una volta", CurrentPage(session).Text);
+                session.WaitFor(() => session.Spoken().Contains("volta"));
+                session.Do(() => session.All<TextBox>(t => t.Name == "pageTitle").Single().Text = "Favola");
+                Assert.Equal("Favola", CurrentPage(session).Name);
+
+                session.Click(a => a.Left);
+                Assert.Equal(2, CurrentPage(session).PageNumber);
+                session.Do(() => ProgramSession.Descendants(session.All<EmbeddedTTSControl>().Single()).OfType<TextBox>().Single().Text = "Fine");
+                session.Click(a => a.Left);
+                Assert.Equal(2, CurrentPage(session).PageNumber);
+                Assert.Equal(2, session.Globals.Storage.GetOrderedPagesByNotebookId(CurrentPage(session).NotebookId).Count());
+
+                session.Click(a => a.Right);
+                Assert.Equal(1, CurrentPage(session).PageNumber);
+                session.Click(a => a.End);
+                Assert.Equal(2, CurrentPage(session).PageNumber);
+                session.Click(a => a.BackpackSmall);
+                Assert.IsType<NotebookListControl>(session.Screen);
+            }
+        }
+
+        [Fact]
+        public void VolumeButtonsStepTheMixer()
+        {
+            using (var session = new ProgramSession(ProgramSession.NewLicence()))
+            {
+                OpenPage(session);
+                int level = SystemMixer.Mixer.Level;
+                session.Click(a => a.VolumeDown);
+                Assert.Equal(level - 3 * SystemMixer.Mixer.kStep, SystemMixer.Mixer.Level);
+                session.Click(a => a.VolumeUp);
+                Assert.Equal(level, SystemMixer.Mixer.Level);
+            }
+        }
+
+        [Fact]
+        public void FullPageTextIsEditedAndReadAloud()
+        {
+            using (var session = new ProgramSession(ProgramSession.NewLicence()))
+            {
+                OpenPage(session);
+                Page page = CurrentPage(session);
+                session.Do(() => session.Globals.MainForm.GoToTextTTSControl(page));
+                session.Do(() => session.All<TextBox>().Single().Text = "Tutta la pagina");
+                Assert.Equal("Tutta la pagina", CurrentPage(session).Text);
+                session.Click(a => a.Headphones);
+                session.WaitFor(() => session.Spoken().Contains("Tutta la pagina"));
+                session.Click(a => a.Right);
+                Assert.IsType<PageControl>(session.Screen);
+            }
+        }
+    }
+}
