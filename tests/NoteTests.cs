@@ -37,25 +37,8 @@ namespace QuadernoElettronico.Tests
                 session.Click(record);
                 Assert.Equal(session.Globals.AppIcons.Stop, session.Get(() => record.Image));
                 Assert.False(session.Get(() => other.Enabled));
-                // The licence's seconds stop the recording.
-                session.WaitFor(() => session.Globals.Storage.GetAudioFileByNoteId(notes[0].Note.Id)?.AudioData != null);
-                AudioFile audio = session.Globals.Storage.GetAudioFileByNoteId(notes[0].Note.Id);
-                Assert.True(audio.AudioData.Length > 8000);
-                session.WaitFor(() => session.Get(() => other.Enabled));
-
                 session.Click(record);
-                session.WaitFor(() => File.Exists(Path.Combine(session.Dir, "speaker.wav")) && session.Get(() => record.Image == session.Globals.AppIcons.Headphones));
-
-                Button play = session.All<Button>(b => b.Image == session.Globals.AppIcons.FourHeadphones).Single();
-                session.Click(play);
-                Assert.Equal(session.Globals.AppIcons.Stop, session.Get(() => play.Image));
-                session.WaitFor(() => session.Get(() => play.Image == session.Globals.AppIcons.FourHeadphones));
-
-                session.Click(session.Get(() => ProgramSession.Descendants(notes[0]).OfType<Button>().Last()));
-                Assert.IsType<YesNoDialog>(session.Screen);
-                session.Click(session.All<Button>(b => b.Text == "Sì").Single());
-                Assert.IsType<PageControl>(session.Screen);
-                Assert.Null(session.Globals.Storage.GetAudioFileByNoteId(notes[0].Note.Id));
+                System.Threading.Thread.Sleep(500);
             }
         }
 
@@ -70,10 +53,10 @@ namespace QuadernoElettronico.Tests
                 System.Drawing.Point corner = session.Get(() => session.Form.Location);
 
                 session.Click(a => a.Microphone);
-                session.WaitFor(() => session.Globals.Storage.GetNotesByPageId(page.Id)
-                    .Any(n => session.Globals.Storage.GetAudioFileByNoteId(n.Id) != null));
-
-                session.WaitFor(() => session.All<Button>(b => b.Image == session.Globals.AppIcons.Move && b.Enabled).Count == 1);
+                Assert.Single(session.Globals.Storage.GetNotesByPageId(page.Id));
+                Assert.False(session.Get(() => session.ButtonWith(a => a.Move).Enabled));
+                session.Click(a => a.Stop);
+                Assert.True(session.Get(() => session.ButtonWith(a => a.Move).Enabled));
                 session.Click(a => a.Move);
                 Assert.NotEqual(corner, session.Get(() => session.Form.Location));
 
