@@ -61,14 +61,9 @@ namespace QuadernoElettronico.Tests
             Licence read = Licence.GetLicence(file);
 
             Assert.True(read.CheckSignature(Keys.GetXMLPublicKey()));
-            Assert.Equal(SystemInfoIds(), read.MachineId);
+            Assert.Equal(CalviTo.system.SystemInfo.GetCombinedIds(), read.MachineId);
             Assert.True(read.IsClassEnabled(Common.Constants.CLASSE_PRIMA));
             Assert.False(read.IsClassEnabled(Common.Constants.CLASSE_SECONDA));
-        }
-
-        private static string SystemInfoIds()
-        {
-            return CalviTo.system.SystemInfo.GetCombinedIds();
         }
 
         [Fact]

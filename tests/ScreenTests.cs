@@ -34,8 +34,7 @@ namespace QuadernoElettronico.Tests
                 session.Do(() => names[0].Text = "Diario");
                 Assert.Contains(session.Globals.Storage.GetNotebooksFromClassId(klass.Id), n => n.Name == "Diario");
 
-                session.Do(() => names[0].GetType().GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(names[0], new object[] { EventArgs.Empty }));
+                session.ClickControl(names[0]);
                 session.WaitFor(() => session.Spoken().Contains("Diario"));
 
                 var pager = session.All<CalviTo.ui.controls.ControlPager>().Single();
@@ -62,9 +61,7 @@ namespace QuadernoElettronico.Tests
                 Assert.Equal("3", added.Icon);
                 Assert.Empty(session.All<Button>(b => b.Image == session.Globals.AppIcons.Plus));
 
-                session.Do(() => ProgramSession.Descendants(session.Screen).OfType<NotebookPanel>().First().GetType()
-                    .GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(ProgramSession.Descendants(session.Screen).OfType<NotebookPanel>().First(), new object[] { EventArgs.Empty }));
+                session.ClickControl(session.All<NotebookPanel>().First());
                 Assert.IsType<PageControl>(session.Screen);
                 Notebook first = session.Globals.Storage.GetNotebooksFromClassId(klass.Id).First();
                 Assert.Equal(1, session.Globals.Storage.GetPageById(first.LastPageId).PageNumber);
@@ -129,9 +126,7 @@ namespace QuadernoElettronico.Tests
         internal static PageControl OpenPage(ProgramSession session)
         {
             session.Click(session.All<Button>(b => b.Text == Common.Constants.CLASSE_PRIMA).Single());
-            NotebookPanel panel = ProgramSession.Descendants(session.Screen).OfType<NotebookPanel>().First();
-            session.Do(() => panel.GetType().GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(panel, new object[] { EventArgs.Empty }));
+            session.ClickControl(session.All<NotebookPanel>().First());
             return Assert.IsType<PageControl>(session.Screen);
         }
 

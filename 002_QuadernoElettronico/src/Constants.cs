@@ -47,6 +47,9 @@ namespace QuadernoElettronico
 
         public const string DEFAULT_PAGE_TITLE = "Titolo pagina";
 
+        public const string CONTACTS =
+          "Contatti JALBENIA:\r\nemail: info@supporto-quaderno.example\r\nTelefono/Whatsapp: +39 3330000000";
+
         public const string EXIT_QUESTION = "Vuoi uscire?";
         public const string RECORDING_DELETE_QUESTION = "Vuoi eliminare la registrazione?";
 

@@ -1,6 +1,7 @@
 // Stand-in for Dapper.Contrib.Extensions (package not served): the table comes from [Table], the
 // key is the Id property, the columns are the other public properties, and values go to the
-// served Dapper as parameters. Insert reads the new id with SQLite's last_insert_rowid().
+// served Dapper as parameters. Insert reads the new id with SQLite's last_insert_rowid(), in the
+// same command, so on the same connection.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -29,18 +30,7 @@ namespace Dapper.Contrib.Extensions
             string[] columns = _Columns(typeof(T));
             string sql = string.Format("insert into {0} ({1}) values ({2}); select last_insert_rowid();",
                 _Table(typeof(T)), string.Join(", ", columns), string.Join(", ", columns.Select(c => "@" + c)));
-            bool wasClosed = connection.State == ConnectionState.Closed;
-            if (wasClosed)
-                connection.Open();
-            try
-            {
-                return connection.ExecuteScalar<long>(sql, entityToInsert);
-            }
-            finally
-            {
-                if (wasClosed)
-                    connection.Close();
-            }
+            return connection.ExecuteScalar<long>(sql, entityToInsert);
         }
 
         public static bool Update<T>(this IDbConnection connection, T entityToUpdate) where T : class

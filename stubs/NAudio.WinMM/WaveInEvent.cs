@@ -11,6 +11,7 @@ namespace NAudio.Wave
     public class WaveInEvent : IDisposable
     {
         private const string kSourceVariable = "QE_MIC_WAV";
+        private const int kBufferMilliseconds = 100;
 
         private readonly SynchronizationContext _syncContext;
         private readonly byte[] _source;
@@ -49,7 +50,6 @@ namespace NAudio.Wave
 
         public WaveFormat WaveFormat { get; set; }
 
-        public int BufferMilliseconds { get; set; } = 100;
 
         public void StartRecording()
         {
@@ -70,7 +70,7 @@ namespace NAudio.Wave
 
         private void _Record()
         {
-            int bufferBytes = WaveFormat.AverageBytesPerSecond * BufferMilliseconds / 1000;
+            int bufferBytes = WaveFormat.AverageBytesPerSecond * kBufferMilliseconds / 1000;
             bufferBytes -= bufferBytes % WaveFormat.BlockAlign;
             int position = 0;
             var clock = System.Diagnostics.Stopwatch.StartNew();
@@ -92,17 +92,24 @@ namespace NAudio.Wave
                 delivered += bufferBytes;
                 DataAvailable?.Invoke(this, new WaveInEventArgs(buffer, bufferBytes));
             }
-            _Raise(RecordingStopped, new StoppedEventArgs());
+            StoppedEvent.Raise(_syncContext, RecordingStopped, this);
         }
+    }
 
-        private void _Raise(EventHandler<StoppedEventArgs> handler, StoppedEventArgs args)
+    /// <summary>
+    /// Raises a stopped event on the synchronization context its device was created on, or on
+    /// the calling thread when there was none, as NAudio does.
+    /// </summary>
+    internal static class StoppedEvent
+    {
+        public static void Raise(SynchronizationContext context, EventHandler<StoppedEventArgs> handler, object sender)
         {
             if (handler == null)
                 return;
-            if (_syncContext == null)
-                handler(this, args);
+            if (context == null)
+                handler(sender, new StoppedEventArgs());
             else
-                _syncContext.Post(_ => handler(this, args), null);
+                context.Post(_ => handler(sender, new StoppedEventArgs()), null);
         }
     }
 }

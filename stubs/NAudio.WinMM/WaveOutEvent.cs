@@ -24,9 +24,7 @@ namespace NAudio.Wave
             _syncContext = SynchronizationContext.Current;
         }
 
-        public int DesiredLatency { get; set; } = 300;
-
-        public PlaybackState PlaybackState { get; private set; } = PlaybackState.Stopped;
+        private volatile bool _playing;
 
         public void Init(IWaveProvider waveProvider)
         {
@@ -35,10 +33,10 @@ namespace NAudio.Wave
 
         public void Play()
         {
-            if (_provider == null || PlaybackState == PlaybackState.Playing)
+            if (_provider == null || _playing)
                 return;
             _stopRequested = false;
-            PlaybackState = PlaybackState.Playing;
+            _playing = true;
             _thread = new Thread(_Play) { IsBackground = true };
             _thread.Start();
         }
@@ -78,15 +76,9 @@ namespace NAudio.Wave
             finally
             {
                 writer?.Dispose();
-                PlaybackState = PlaybackState.Stopped;
+                _playing = false;
             }
-            EventHandler<StoppedEventArgs> handler = PlaybackStopped;
-            if (handler == null)
-                return;
-            if (_syncContext == null)
-                handler(this, new StoppedEventArgs());
-            else
-                _syncContext.Post(_ => handler(this, new StoppedEventArgs()), null);
+            StoppedEvent.Raise(_syncContext, PlaybackStopped, this);
         }
     }
 }

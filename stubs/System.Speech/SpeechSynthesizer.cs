@@ -49,7 +49,7 @@ namespace System.Speech.Synthesis
         public VoiceInfo VoiceInfo { get; }
     }
 
-    public class SpeechSynthesizer : IDisposable
+    public class SpeechSynthesizer
     {
         private const string kEspeak = "espeak-ng";
         private const string kOutDirVariable = "QE_SPEECH_OUT_DIR";
@@ -59,7 +59,7 @@ namespace System.Speech.Synthesis
         private static int _utteranceCounter;
 
         private readonly object _lock = new object();
-        private readonly Queue<string> _queue = new Queue<string>();
+        private readonly Queue<KeyValuePair<string, string>> _queue = new Queue<KeyValuePair<string, string>>();
         private Process _current;
         private Thread _worker;
         private int _rate;
@@ -117,7 +117,7 @@ namespace System.Speech.Synthesis
         {
             lock (_lock)
             {
-                _queue.Enqueue(_BuildArguments(textToSpeak) + "\0" + textToSpeak);
+                _queue.Enqueue(new KeyValuePair<string, string>(_BuildArguments(textToSpeak), textToSpeak));
                 if (_worker == null || !_worker.IsAlive)
                 {
                     _worker = new Thread(_Work) { IsBackground = true };
@@ -142,11 +142,6 @@ namespace System.Speech.Synthesis
             }
         }
 
-        public void Dispose()
-        {
-            SpeakAsyncCancelAll();
-        }
-
         private string _BuildArguments(string text)
         {
             int wordsPerMinute = (int)(kDefaultWordsPerMinute * Math.Pow(3.0, _rate / 10.0));
@@ -160,7 +155,6 @@ namespace System.Speech.Synthesis
         {
             while (true)
             {
-                string item;
                 Process process;
                 lock (_lock)
                 {
@@ -169,14 +163,13 @@ namespace System.Speech.Synthesis
                         _worker = null;
                         return;
                     }
-                    item = _queue.Dequeue();
-                    string[] parts = item.Split('\0');
-                    string args = parts[0] + _OutputArguments(parts[1]) + " --stdin";
+                    KeyValuePair<string, string> item = _queue.Dequeue();
+                    string args = item.Key + _OutputArguments(item.Value) + " --stdin";
                     process = _Start(args);
                     _current = process;
                     if (process != null)
                     {
-                        process.StandardInput.Write(parts[1]);
+                        process.StandardInput.Write(item.Value);
                         process.StandardInput.Close();
                     }
                 }

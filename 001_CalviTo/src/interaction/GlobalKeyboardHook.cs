@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
@@ -10,7 +9,7 @@ namespace CalviTo.interaction
     /// loop, which Windows Forms offers on Windows and under Mono alike. A handler that sets
     /// Handled keeps the key from the focused control.
     /// </summary>
-    public class GlobalKeyboardHook : IMessageFilter, IDisposable
+    public class GlobalKeyboardHook : IMessageFilter
     {
         private const int WM_KEYDOWN = 0x100;
         private const int WM_KEYUP = 0x101;
@@ -39,11 +38,6 @@ namespace CalviTo.interaction
             KeyEventArgs args = new KeyEventArgs(key | Control.ModifierKeys);
             (down ? KeyDown : KeyUp)?.Invoke(this, args);
             return args.Handled;
-        }
-
-        public void Dispose()
-        {
-            Application.RemoveMessageFilter(this);
         }
     }
 }

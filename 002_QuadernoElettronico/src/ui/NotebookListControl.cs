@@ -76,7 +76,7 @@ namespace QuadernoElettronico.ui
             splitContainer1.Panel1.Controls.Add(btnExit);
             Utils.PlaceControlAtRelativePosition(btnExit, .1f, .84f);
 
-            string eMail = "Contatti JALBENIA:\r\nemail: info@supporto-quaderno.example\r\nTelefono/Whatsapp: +39 3330000000";
+            string eMail = Constants.CONTACTS;
             Label lblMail = new Label();
             lblMail.AutoSize = true;
             lblMail.Font = _appGlobals.RobotoTextFont;
