@@ -32,13 +32,74 @@ namespace QuadernoElettronico.Tests
                 session.Do(() => ProgramSession.Descendants(notes[0]).OfType<TextBox>().Single().Text = "Appunto");
                 Assert.Equal("Appunto", session.Globals.Storage.GetNotesByPageId(page.Id).First().Text);
 
-                Button record = session.Get(() => ProgramSession.Descendants(notes[0]).OfType<Button>().First());
-                Button other = session.Get(() => ProgramSession.Descendants(notes[1]).OfType<Button>().First());
+                Button record = LeftButton(session, notes[0]);
+                Button other = LeftButton(session, notes[1]);
                 session.Click(record);
                 Assert.Equal(session.Globals.AppIcons.Stop, session.Get(() => record.Image));
                 Assert.False(session.Get(() => other.Enabled));
+                System.Threading.Thread.Sleep(300);
                 session.Click(record);
-                System.Threading.Thread.Sleep(500);
+                session.WaitFor(() => session.Get(() => record.Image) == session.Globals.AppIcons.Headphones);
+                Assert.True(session.Get(() => other.Enabled));
+                AudioFile audio = session.Globals.Storage.GetAudioFileByNoteId(notes[0].Note.Id);
+                Assert.InRange(audio.AudioData.Length, 1000, 8000);
+
+                session.Click(record);
+                Assert.Equal(session.Globals.AppIcons.Stop, session.Get(() => record.Image));
+                session.WaitFor(() => session.Get(() => record.Image) == session.Globals.AppIcons.Headphones);
+                Assert.Equal(audio.AudioData, Played(session));
+
+                session.Click(session.Get(() => ProgramSession.Descendants(notes[0]).OfType<Button>().Single(b => b.Image == session.Globals.AppIcons.Eraser)));
+                Assert.IsType<YesNoDialog>(session.Screen);
+                session.Click(session.All<Button>(b => b.Text == "Sì").Single());
+                Assert.IsType<PageControl>(session.Screen);
+                Assert.Null(session.Globals.Storage.GetAudioFileByNoteId(notes[0].Note.Id));
+            }
+        }
+
+        [Fact]
+        public void RecordingsStopAtTheLicenceSecondsAndPlayAllPlaysThemInOrder()
+        {
+            using (var session = new ProgramSession(ProgramSession.NewLicence(maxNotes: 2, maxSecs: 1)))
+            {
+                OpenPage(session);
+                session.Click(a => a.Plus);
+                session.Click(a => a.Plus);
+                var notes = session.All<NoteControl>();
+                foreach (NoteControl note in notes)
+                {
+                    Button record = LeftButton(session, note);
+                    session.Click(record);
+                    session.WaitFor(() => session.Get(() => record.Image) == session.Globals.AppIcons.Headphones);
+                    // 8000 samples of 16 bits a second: the recorder stops after the first buffer past one second.
+                    Assert.InRange(session.Globals.Storage.GetAudioFileByNoteId(note.Note.Id).AudioData.Length, 16000, 18000);
+                }
+
+                session.Click(a => a.FourHeadphones);
+                Button first = LeftButton(session, notes[0]), second = LeftButton(session, notes[1]);
+                Assert.Equal(session.Globals.AppIcons.Stop, session.Get(() => first.Image));
+                Assert.Equal(session.Globals.AppIcons.Headphones, session.Get(() => second.Image));
+                session.WaitFor(() => session.Get(() => second.Image) == session.Globals.AppIcons.Stop);
+                Assert.False(session.Get(() => first.Enabled));
+                session.WaitFor(() => session.All<Button>(b => b.Image == session.Globals.AppIcons.FourHeadphones).Count == 1);
+                Assert.Equal(session.Globals.AppIcons.Headphones, session.Get(() => second.Image));
+                Assert.Equal(session.Globals.Storage.GetAudioFileByNoteId(notes[1].Note.Id).AudioData, Played(session));
+            }
+        }
+
+        private static Button LeftButton(ProgramSession session, NoteControl note)
+        {
+            return session.Get(() => ProgramSession.Descendants(note).OfType<Button>().First());
+        }
+
+        /// <summary>What the speaker stand-in played last.</summary>
+        private static byte[] Played(ProgramSession session)
+        {
+            using (var reader = new NAudio.Wave.WaveFileReader(Path.Combine(session.Dir, "speaker.wav")))
+            {
+                byte[] data = new byte[reader.Length];
+                reader.Read(data, 0, data.Length);
+                return data;
             }
         }
 

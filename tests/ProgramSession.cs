@@ -9,15 +9,46 @@ using QuadernoElettronico.Common;
 namespace QuadernoElettronico.Tests
 {
     /// <summary>
+    /// One UI thread for every form of the test run. Mono's Windows Forms posts every
+    /// SynchronizationContext callback to the first UI thread of the process, so a second UI
+    /// thread would never receive the audio stand-ins' stopped events.
+    /// </summary>
+    internal static class UiThread
+    {
+        private static readonly Control _invoker = Start();
+
+        private static Control Start()
+        {
+            Control invoker = null;
+            var ready = new ManualResetEventSlim();
+            var thread = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                invoker = new Control();
+                invoker.CreateControl();
+                ready.Set();
+                Application.Run();
+            });
+            thread.IsBackground = true;
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            ready.Wait();
+            return invoker;
+        }
+
+        public static void Do(Action action) => _invoker.Invoke(action);
+
+        public static T Get<T>(Func<T> func) => (T)_invoker.Invoke(func);
+    }
+
+    /// <summary>
     /// The program as Program.Main joins it behind the licence check: AppGlobals built in a new
-    /// working folder, a Licence object set by the test, tables populated, MainForm run on its
-    /// own UI thread. Steps run on that thread through Do/Get.
+    /// working folder, a Licence object set by the test, tables populated, MainForm shown on the
+    /// test run's UI thread. Steps run on that thread through Do/Get.
     /// </summary>
     internal sealed class ProgramSession : IDisposable
     {
-        private readonly Thread _ui;
         private readonly string _savedDirectory = Environment.CurrentDirectory;
-        private Exception _error;
 
         public string Dir { get; }
         public AppGlobals Globals { get; private set; }
@@ -46,36 +77,21 @@ namespace QuadernoElettronico.Tests
         public ProgramSession(Licence licence, string dir = null)
         {
             Dir = dir ?? NewWorkingDir();
-            var shown = new ManualResetEventSlim();
-            _ui = new Thread(() =>
+            UiThread.Do(() =>
             {
-                try
-                {
-                    Globals = new AppGlobals(Dir);
-                    Globals.Licence = licence;
-                    Globals.PopulateTables();
-                    Form = new MainForm(Globals);
-                    Form.Shown += (s, e) => shown.Set();
-                    Application.Run(Form);
-                }
-                catch (Exception e)
-                {
-                    _error = e;
-                    shown.Set();
-                }
+                Globals = new AppGlobals(Dir);
+                Globals.Licence = licence;
+                Globals.PopulateTables();
+                Form = new MainForm(Globals);
+                Form.Show();
             });
-            _ui.SetApartmentState(ApartmentState.STA);
-            _ui.Start();
-            shown.Wait(60000);
-            if (_error != null)
-                throw new Exception("program failed", _error);
         }
 
         public void Do(Action action) => Form.Invoke(action);
 
         public T Get<T>(Func<T> func) => (T)Form.Invoke(func);
 
-        public bool Closed => Form.IsDisposed || !_ui.IsAlive;
+        public bool Closed => Form.IsDisposed;
 
         public void WaitFor(Func<bool> condition, int timeoutMs = 15000)
         {
@@ -144,7 +160,7 @@ namespace QuadernoElettronico.Tests
             catch (InvalidOperationException)
             {
             }
-            _ui.Join(15000);
+            WaitFor(() => Closed);
             Environment.CurrentDirectory = _savedDirectory;
         }
     }

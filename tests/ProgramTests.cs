@@ -20,6 +20,7 @@ namespace QuadernoElettronico.Tests
         {
             MethodInfo main = typeof(AppGlobals).Assembly.GetType("QuadernoElettronico.Program")
                 .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+            UiThread.Do(() => { });
             thread = new Thread(() => main.Invoke(null, null));
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
