@@ -33,6 +33,11 @@ namespace QuadernoElettronico.Tests
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
             ready.Wait();
+            AppDomain.CurrentDomain.DomainUnload += (s, e) =>
+            {
+                invoker.BeginInvoke(new Action(Application.ExitThread));
+                thread.Join(5000);
+            };
             return invoker;
         }
 

@@ -131,6 +131,12 @@ namespace QuadernoElettronico.Tests
             System.Diagnostics.Process.Start("xdotool", "key " + key).WaitForExit();
         }
 
+        /// <summary>Real typing on the X display, through xdotool.</summary>
+        internal static void Type(string text)
+        {
+            System.Diagnostics.Process.Start("xdotool", "type \"" + text + "\"").WaitForExit();
+        }
+
         [Fact]
         public void MainWindowIs16By10AndOpensTheClassList()
         {

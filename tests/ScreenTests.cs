@@ -170,6 +170,52 @@ namespace QuadernoElettronico.Tests
             }
         }
 
+        /// <summary>Clicks a button that opens a file dialog, and chooses the file in it as the user does.</summary>
+        private static void ChooseFileThrough(ProgramSession session, Button button, string file)
+        {
+            session.Form.BeginInvoke(new Action(button.PerformClick));
+            session.WaitFor(() => Application.OpenForms.Cast<Form>().Any(f => !(f is MainForm)));
+            System.Threading.Thread.Sleep(500);
+            MainWindowTests.Type(file);
+            MainWindowTests.Key("Return");
+        }
+
+        [Fact]
+        public void TextIsImportedFromATxtFileChosenInTheDialog()
+        {
+            using (var session = new ProgramSession(ProgramSession.NewLicence()))
+            {
+                OpenPage(session);
+                string file = Path.Combine(session.Dir, "compito.txt");
+                File.WriteAllText(file, "Testo importato");
+                ChooseFileThrough(session, session.ButtonWith(a => a.GreenLink), file);
+                session.WaitFor(() => CurrentPage(session).Text == "Testo importato");
+            }
+        }
+
+        [Fact]
+        public void PageImageIsLoadedFromAFileAndShown()
+        {
+            using (var session = new ProgramSession(ProgramSession.NewLicence()))
+            {
+                OpenPage(session);
+                string file = Path.Combine(session.Dir, "foto.png");
+                using (var bitmap = new System.Drawing.Bitmap(40, 30))
+                    bitmap.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+                session.Do(() =>
+                {
+                    var image = new ImageControl(CurrentPage(session), session.Globals) { Size = new System.Drawing.Size(400, 300) };
+                    session.Screen.Controls.Add(image);
+                    image.InitControl();
+                    image.BringToFront();
+                });
+                ChooseFileThrough(session, session.ButtonWith(a => a.Camera), file);
+                session.WaitFor(() => CurrentPage(session).ImageData != null);
+                Assert.Equal(File.ReadAllBytes(file), CurrentPage(session).ImageData);
+                Assert.Equal(40, session.Get(() => session.All<PictureBox>().Single().Image.Width));
+            }
+        }
+
         [Fact]
         public void VolumeButtonsStepTheMixer()
         {
