@@ -140,8 +140,9 @@ namespace QuadernoElettronico.Tests
                     session.Globals.KeyboardShortcuts.EnableClickWithKeyboard(button);
                     session.Form.Activate();
                 });
-                MainWindowTests.Key("space");
+                MainWindowTests.Key(session.Form, "space");
                 session.WaitFor(() => session.Get(() => clicks) > 0);
+                session.Do(() => session.Globals.KeyboardShortcuts.DisableClickWithKeyboard(button));
             }
         }
     }

@@ -138,10 +138,13 @@ namespace QuadernoElettronico.Tests
         public void Click(Button button) => Do(() => button.PerformClick());
 
         /// <summary>A click on a control that is not a button, as the user's click raises it.</summary>
-        public void ClickControl(Control control)
+        public void ClickControl(Control control) => Do(() => RaiseClick(control));
+
+        /// <summary>Raises the control's Click as the user's click does; runs on the UI thread.</summary>
+        public static void RaiseClick(Control control)
         {
-            Do(() => typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(control, new object[] { EventArgs.Empty }));
+            typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(control, new object[] { EventArgs.Empty });
         }
 
         public string[] Spoken()

@@ -125,16 +125,27 @@ namespace QuadernoElettronico.Tests
 
     public class MainWindowTests
     {
-        /// <summary>A real key press on the X display, through xdotool.</summary>
-        internal static void Key(string key)
+        /// <summary>
+        /// A real key press on the X display, through xdotool. With no window manager the keys go
+        /// to the window under the pointer, so the pointer is moved over the target first.
+        /// </summary>
+        internal static void Key(Control target, string key)
         {
+            PointAt(target);
             System.Diagnostics.Process.Start("xdotool", "key " + key).WaitForExit();
         }
 
-        /// <summary>Real typing on the X display, through xdotool.</summary>
-        internal static void Type(string text)
+        /// <summary>Real typing on the X display, through xdotool, into the target window.</summary>
+        internal static void Type(Control target, string text)
         {
+            PointAt(target);
             System.Diagnostics.Process.Start("xdotool", "type \"" + text + "\"").WaitForExit();
+        }
+
+        internal static void PointAt(Control target)
+        {
+            System.Drawing.Rectangle area = UiThread.Get(() => target.RectangleToScreen(target.ClientRectangle));
+            ControlTests.MovePointer(new System.Drawing.Point(area.X + area.Width / 2, area.Y + area.Height / 2));
         }
 
         [Fact]
@@ -184,7 +195,7 @@ namespace QuadernoElettronico.Tests
             using (var session = new ProgramSession(ProgramSession.NewLicence()))
             {
                 session.Do(() => session.Form.Activate());
-                Key("F12");
+                Key(session.Form, "F12");
                 session.WaitFor(() => session.Closed);
             }
         }

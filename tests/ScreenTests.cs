@@ -175,9 +175,10 @@ namespace QuadernoElettronico.Tests
         {
             session.Form.BeginInvoke(new Action(button.PerformClick));
             session.WaitFor(() => Application.OpenForms.Cast<Form>().Any(f => !(f is MainForm)));
+            Form dialog = Application.OpenForms.Cast<Form>().Single(f => !(f is MainForm));
             System.Threading.Thread.Sleep(500);
-            MainWindowTests.Type(file);
-            MainWindowTests.Key("Return");
+            MainWindowTests.Type(dialog, file);
+            MainWindowTests.Key(dialog, "Return");
         }
 
         [Fact]
