@@ -129,7 +129,7 @@ namespace QuadernoElettronico.Tests
         {
             using (var host = new Host<HoverActivatedButton>(() => new HoverActivatedButton { Text = "Un testo piuttosto lungo", Size = new Size(400, 80) }))
             {
-                float wide = UiThread.Get(() => host.Control.Font.Size);
+                float before = UiThread.Get(() => host.Control.Font.Size);
                 UiThread.Do(() => host.Control.Size = new Size(120, 60));
                 float narrow = UiThread.Get(() => host.Control.Font.Size);
                 Assert.True(narrow < host.Control.PreferredFontSize, "font not shrunk: " + narrow);
@@ -138,7 +138,7 @@ namespace QuadernoElettronico.Tests
                     using (Graphics g = host.Control.CreateGraphics())
                         return g.MeasureString(host.Control.Text, host.Control.Font).Width < 100;
                 }));
-                Assert.NotEqual(wide, narrow);
+                Assert.NotEqual(before, narrow);
             }
         }
 
