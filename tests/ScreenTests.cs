@@ -93,6 +93,8 @@ namespace QuadernoElettronico.Tests
                 EnterPassword(session, "quaderno");
                 Assert.IsType<OptionsControl>(session.Screen);
                 Assert.Contains(session.All<TextBox>(), t => t.Text == "Licenza presente");
+                System.Threading.Thread.Sleep(300);
+                Assert.DoesNotContain("Test voce 1 2 3", session.Spoken());
 
                 session.Do(() => session.All<TextBox>(t => t.Text == "quaderno").Single().Text = "nuova");
                 session.Do(() => session.All<TrackBar>(t => t.Minimum == -10).Single().Value = 4);
@@ -107,10 +109,9 @@ namespace QuadernoElettronico.Tests
 
                 session.Click(a => a.Gear);
                 EnterPassword(session, "nuova");
-                // Each change tries the voice with the options as they stood before it.
                 session.Do(() => session.All<TrackBar>(t => t.Minimum == -10).Single().Value = -3);
-                session.Do(() => session.All<TrackBar>(t => t.Minimum == -10).Single().Value = -2);
                 Assert.Equal(-3, session.Globals.SpeechSynthesizer.Rate);
+                session.WaitFor(() => session.Spoken().Count(t => t == "Test voce 1 2 3") == 2);
                 session.Click(session.All<Button>(b => b.Text == "Annulla").Single());
                 Assert.Equal(4, session.Globals.SpeechSynthesizer.Rate);
             }

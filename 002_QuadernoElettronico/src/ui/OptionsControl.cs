@@ -100,10 +100,10 @@ namespace QuadernoElettronico.ui
             voiceRateBar.LargeChange = 1;
             voiceRateBar.SmallChange = 1;
             voiceRateBar.Width = (int)(_appGlobals.MainControlSize.Width * 0.5);
-            // Hooked before the binding, so the initial value set by binding may also trigger a
-            // test phrase.
-            voiceRateBar.ValueChanged += (s, e) => _TestVoice();
+            // Hooked after the binding, so the test phrase is heard with the new value and the
+            // initial value set by binding plays none.
             DataBinding.BindValue(voiceRateBar, _temporaryOptions, "VoiceRate");
+            voiceRateBar.ValueChanged += (s, e) => _TestVoice();
             this.Controls.Add(voiceRateBar);
             Utils.PlaceControlAtRelativePosition(voiceRateBar, X, 0.32f);
         }
@@ -125,8 +125,8 @@ namespace QuadernoElettronico.ui
             voiceVolumeBar.LargeChange = 1;
             voiceVolumeBar.SmallChange = 1;
             voiceVolumeBar.Width = (int)(_appGlobals.MainControlSize.Width * 0.5);
-            voiceVolumeBar.ValueChanged += (s, e) => _TestVoice();
             DataBinding.BindValue(voiceVolumeBar, _temporaryOptions, "VoiceVolume");
+            voiceVolumeBar.ValueChanged += (s, e) => _TestVoice();
             this.Controls.Add(voiceVolumeBar);
             Utils.PlaceControlAtRelativePosition(voiceVolumeBar, X, 0.52f);
         }
