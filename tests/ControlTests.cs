@@ -97,7 +97,7 @@ namespace QuadernoElettronico.Tests
         [Fact]
         public void HoverActivatedButtonFiresOnlyAfterThePointerStaysOverIt()
         {
-            using (var host = new Host<HoverActivatedButton>(() => new HoverActivatedButton(300) { Size = new Size(100, 60), Location = new Point(50, 50) }))
+            using (var host = new Host<HoverActivatedButton>(() => new HoverActivatedButton(600) { Size = new Size(100, 60), Location = new Point(50, 50) }))
             {
                 int activations = 0;
                 host.Control.ButtonHoverActivated += (s, e) => Interlocked.Increment(ref activations);
@@ -106,7 +106,7 @@ namespace QuadernoElettronico.Tests
 
                 MovePointer(outside);
                 MovePointer(inside);
-                Thread.Sleep(600);
+                Thread.Sleep(900);
                 Assert.Equal(0, activations);
 
                 UiThread.Do(() => host.Control.HoveringActivated = true);
@@ -114,12 +114,12 @@ namespace QuadernoElettronico.Tests
                 MovePointer(inside);
                 Thread.Sleep(100);
                 MovePointer(outside);
-                Thread.Sleep(600);
+                Thread.Sleep(900);
                 Assert.Equal(0, activations);
 
                 MovePointer(inside);
                 Wait.For(() => activations == 1);
-                Thread.Sleep(600);
+                Thread.Sleep(900);
                 Assert.Equal(1, activations);
             }
         }
