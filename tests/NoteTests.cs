@@ -34,9 +34,14 @@ namespace QuadernoElettronico.Tests
 
                 Button record = LeftButton(session, notes[0]);
                 Button other = LeftButton(session, notes[1]);
+                MainWindowTests.PointAt(record);
+                System.Drawing.Point onRecord = System.Windows.Forms.Cursor.Position;
                 session.Click(record);
                 Assert.Equal(session.Globals.AppIcons.Stop, session.Get(() => record.Image));
                 Assert.False(session.Get(() => other.Enabled));
+                // The mouse locker pulls the pointer back onto the stop button.
+                MainWindowTests.PointAt(other);
+                session.WaitFor(() => System.Windows.Forms.Cursor.Position == onRecord, 3000);
                 System.Threading.Thread.Sleep(300);
                 session.Click(record);
                 session.WaitFor(() => session.Get(() => record.Image) == session.Globals.AppIcons.Headphones);
