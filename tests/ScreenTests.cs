@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using QuadernoElettronico.storage;
 using QuadernoElettronico.ui;
 using Xunit;
+using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace QuadernoElettronico.Tests
 {
@@ -183,15 +184,32 @@ namespace QuadernoElettronico.Tests
         }
 
         [Fact]
-        public void TextIsImportedFromATxtFileChosenInTheDialog()
+        public void TextIsImportedFromTxtDocxAndPdfFilesChosenInTheDialog()
         {
             using (var session = new ProgramSession(ProgramSession.NewLicence()))
             {
                 OpenPage(session);
-                string file = Path.Combine(session.Dir, "compito.txt");
-                File.WriteAllText(file, "Testo importato");
-                ChooseFileThrough(session, session.ButtonWith(a => a.GreenLink), file);
+                Button import = session.ButtonWith(a => a.GreenLink);
+                string txt = Path.Combine(session.Dir, "compito.txt");
+                File.WriteAllText(txt, "Testo importato");
+                ChooseFileThrough(session, import, txt);
                 session.WaitFor(() => CurrentPage(session).Text == "Testo importato");
+
+                string docx = Path.Combine(session.Dir, "compito.docx");
+                using (var doc = DocumentFormat.OpenXml.Packaging.WordprocessingDocument.Create(docx, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
+                {
+                    doc.AddMainDocumentPart().Document = new W.Document(new W.Body(new W.Paragraph(new W.Run(new W.Text("Documento")))));
+                }
+                ChooseFileThrough(session, import, docx);
+                session.WaitFor(() => CurrentPage(session).Text == "Testo importatoDocumento");
+
+                string pdf = Path.Combine(session.Dir, "compito.pdf");
+                var builder = new UglyToad.PdfPig.Writer.PdfDocumentBuilder();
+                var font = builder.AddStandard14Font(UglyToad.PdfPig.Fonts.Standard14Fonts.Standard14Font.Helvetica);
+                builder.AddPage(UglyToad.PdfPig.Content.PageSize.A4).AddText("Pagina", 12, new UglyToad.PdfPig.Core.PdfPoint(50, 700), font);
+                File.WriteAllBytes(pdf, builder.Build());
+                ChooseFileThrough(session, import, pdf);
+                session.WaitFor(() => CurrentPage(session).Text == "Testo importatoDocumentoPagina");
             }
         }
 
