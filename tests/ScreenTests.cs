@@ -29,6 +29,15 @@ namespace QuadernoElettronico.Tests
         {
             using (var session = new ProgramSession(ProgramSession.NewLicence(maxNotebooks: 10)))
             {
+                // Eight default notebooks and two more: two pages.
+                foreach (string name in new[] { "Latino", "Greco" })
+                {
+                    Notebook extra = session.Globals.Storage.GetNewNotebook();
+                    extra.Name = name;
+                    extra.Icon = "1";
+                    extra.ClassId = session.Globals.Storage.GetClasses().First(c => c.Name == Common.Constants.CLASSE_PRIMA).Id;
+                    session.Globals.Storage.Update(extra);
+                }
                 Class klass = OpenFirstClass(session);
                 var names = session.All<TextBox>();
                 Assert.Equal(8, names.Count);
@@ -39,7 +48,12 @@ namespace QuadernoElettronico.Tests
                 session.WaitFor(() => session.Spoken().Contains("Diario"));
 
                 var pager = session.All<CalviTo.ui.controls.ControlPager>().Single();
-                Assert.Equal(8, session.Get(() => ProgramSession.Descendants(pager).OfType<NotebookPanel>().Count(p => p.Visible)));
+                Func<int> shown = () => session.Get(() => ProgramSession.Descendants(pager).OfType<NotebookPanel>().Count(p => p.Visible));
+                Assert.Equal(8, shown());
+                session.Click(a => a.Left);
+                Assert.Equal(2, shown());
+                session.Click(a => a.Right);
+                Assert.Equal(8, shown());
             }
         }
 
