@@ -29,8 +29,12 @@ namespace QuadernoElettronico.Tests
                 Assert.Empty(session.All<Button>(b => b.Image == session.Globals.AppIcons.Plus));
 
                 var notes = session.All<NoteControl>();
-                session.Do(() => ProgramSession.Descendants(notes[0]).OfType<TextBox>().Single().Text = "Appunto");
-                Assert.Equal("Appunto", session.Globals.Storage.GetNotesByPageId(page.Id).First().Text);
+                TextBox noteText = session.Get(() => ProgramSession.Descendants(notes[0]).OfType<TextBox>().Single());
+                session.Do(() => noteText.Focus());
+                Assert.Equal("", session.Get(() => noteText.Text));
+                session.Do(() => noteText.AppendText("Un appunto"));
+                Assert.Equal("Un appunto", session.Globals.Storage.GetNotesByPageId(page.Id).First().Text);
+                session.WaitFor(() => session.Spoken().Contains("appunto"));
 
                 Button record = LeftButton(session, notes[0]);
                 Button other = LeftButton(session, notes[1]);

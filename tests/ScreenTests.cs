@@ -99,6 +99,23 @@ namespace QuadernoElettronico.Tests
         }
 
         [Fact]
+        public void NotebookListExitAnsweredNoStaysAndTheBookcaseGoesBackToTheClasses()
+        {
+            using (var session = new ProgramSession(ProgramSession.NewLicence()))
+            {
+                OpenFirstClass(session);
+                session.Click(a => a.Exit);
+                Assert.IsType<YesNoDialog>(session.Screen);
+                session.Click(session.All<Button>(b => b.Text == "No").Single());
+                Assert.IsType<NotebookListControl>(session.Screen);
+                Assert.False(session.Closed);
+
+                session.Click(a => a.BookcaseSmall);
+                Assert.IsType<ClassListControl>(session.Screen);
+            }
+        }
+
+        [Fact]
         public void OptionsAreSavedToTheRegisterAndCancelRestoresTheVoice()
         {
             using (var session = new ProgramSession(ProgramSession.NewLicence()))
