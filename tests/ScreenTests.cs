@@ -184,6 +184,8 @@ namespace QuadernoElettronico.Tests
                 session.Do(() => ProgramSession.Descendants(text).OfType<TextBox>().Single().AppendText("C'era una volta"));
                 Assert.Equal("C'era una volta", CurrentPage(session).Text);
                 session.WaitFor(() => session.Spoken().Contains("volta"));
+                session.Click(a => a.Headphones);
+                session.WaitFor(() => session.Spoken().Contains("C'era una volta"));
                 session.Do(() => session.All<TextBox>(t => t.Name == "pageTitle").Single().Text = "Favola");
                 Assert.Equal("Favola", CurrentPage(session).Name);
 
@@ -196,6 +198,7 @@ namespace QuadernoElettronico.Tests
 
                 session.Click(a => a.Right);
                 Assert.Equal(1, CurrentPage(session).PageNumber);
+                session.WaitFor(() => session.Spoken().Contains("Favola"));
                 session.Click(a => a.End);
                 Assert.Equal(2, CurrentPage(session).PageNumber);
                 session.Click(a => a.BackpackSmall);
