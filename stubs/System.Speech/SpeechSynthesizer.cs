@@ -185,7 +185,9 @@ namespace System.Speech.Synthesis
                 return "";
             Directory.CreateDirectory(outDir);
             string name = Path.Combine(outDir, Interlocked.Increment(ref _utteranceCounter).ToString("D4"));
-            File.WriteAllText(name + ".txt", text);
+            // Written aside and renamed, so a reader of the folder never holds a half-written file.
+            File.WriteAllText(name + ".tmp", text);
+            File.Move(name + ".tmp", name + ".txt");
             return " -w \"" + name + ".wav\"";
         }
 
