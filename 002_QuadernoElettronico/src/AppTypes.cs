@@ -489,15 +489,17 @@ namespace QuadernoElettronico
         {
             _pfc = new PrivateFontCollection();
             _pfc.AddFontFile(Path.Combine("data", "Roboto.ttf"));
-            RobotoLabelFont = new Font(_UsableFamily(_pfc.Families[0]), (float)(this.MainControlSize.Width * FONT_RATIO_ROBOTO_LABEL), FontStyle.Regular);
-            RobotoTextFont = new Font(_UsableFamily(_pfc.Families[0]), (float)(this.MainControlSize.Width * FONT_RATIO_ROBOTO_TEXT), FontStyle.Regular);
-            RobotoTextLarge = new Font(_UsableFamily(_pfc.Families[0]), (float)(this.MainControlSize.Width * FONT_RATIO_ROBOTO_LARGE), FontStyle.Regular);
-            RobotoNotebook = new Font(_UsableFamily(_pfc.Families[0]), (float)(this.MainControlSize.Width * FONT_RATIO_ROBOTO_NOTEBOOK), FontStyle.Regular);
+            FontFamily roboto = _UsableFamily(_pfc.Families[0]);
+            RobotoLabelFont = new Font(roboto, (float)(this.MainControlSize.Width * FONT_RATIO_ROBOTO_LABEL), FontStyle.Regular);
+            RobotoTextFont = new Font(roboto, (float)(this.MainControlSize.Width * FONT_RATIO_ROBOTO_TEXT), FontStyle.Regular);
+            RobotoTextLarge = new Font(roboto, (float)(this.MainControlSize.Width * FONT_RATIO_ROBOTO_LARGE), FontStyle.Regular);
+            RobotoNotebook = new Font(roboto, (float)(this.MainControlSize.Width * FONT_RATIO_ROBOTO_NOTEBOOK), FontStyle.Regular);
             // The Dimbo fonts below are created after this file is added to the same collection,
             // and take Families[0] from it.
             _pfc.AddFontFile(Path.Combine("data", "Dimbo.ttf"));
-            DimboFont = new Font(_UsableFamily(_pfc.Families[0]), (float)(this.MainControlSize.Width * FONT_RATIO_DIMBO));
-            DimboLarge = new Font(_UsableFamily(_pfc.Families[0]), (float)(this.MainControlSize.Width * FONT_RATIO_ROBOTO_LARGE));
+            FontFamily dimbo = _UsableFamily(_pfc.Families[0]);
+            DimboFont = new Font(dimbo, (float)(this.MainControlSize.Width * FONT_RATIO_DIMBO));
+            DimboLarge = new Font(dimbo, (float)(this.MainControlSize.Width * FONT_RATIO_ROBOTO_LARGE));
 
 
 
