@@ -91,7 +91,7 @@ namespace QuadernoElettronico.Tests
         /// <summary>Moves the pointer as the user's mouse does, through xdotool.</summary>
         internal static void MovePointer(Point screen)
         {
-            System.Diagnostics.Process.Start("xdotool", "mousemove " + screen.X + " " + screen.Y).WaitForExit();
+            MainWindowTests.Xdotool("mousemove " + screen.X + " " + screen.Y);
         }
 
         [Fact]
@@ -168,9 +168,7 @@ namespace QuadernoElettronico.Tests
             using (var host = new Host<TextLineControl>(() => new TextLineControl { Width = 200 }))
             {
                 Assert.Equal(BorderStyle.None, UiThread.Get(() => host.Control.BorderStyle));
-                MainWindowTests.PointAt(host.Control);
-                System.Diagnostics.Process.Start("xdotool", "click 1").WaitForExit();
-                Wait.For(() => UiThread.Get(() => host.Control.Focused));
+                MainWindowTests.ClickToFocus(host.Control);
                 MainWindowTests.Type(host.Control, "riga");
                 Wait.For(() => UiThread.Get(() => host.Control.Text) == "riga");
             }
@@ -262,9 +260,7 @@ namespace QuadernoElettronico.Tests
                     hook.KeyDown += (s, e) => seen.Add("down " + e.KeyCode);
                     hook.KeyUp += (s, e) => seen.Add("up " + e.KeyCode);
                 });
-                MainWindowTests.PointAt(host.Control);
-                System.Diagnostics.Process.Start("xdotool", "click 1").WaitForExit();
-                Wait.For(() => UiThread.Get(() => host.Control.Focused));
+                MainWindowTests.ClickToFocus(host.Control);
 
                 MainWindowTests.Key(host.Control, "F8");
                 MainWindowTests.Key(host.Control, "F9");

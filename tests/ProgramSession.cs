@@ -98,16 +98,7 @@ namespace QuadernoElettronico.Tests
 
         public bool Closed => Form.IsDisposed;
 
-        public void WaitFor(Func<bool> condition, int timeoutMs = 15000)
-        {
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (clock.ElapsedMilliseconds > timeoutMs)
-                    throw new TimeoutException("condition not met");
-                Thread.Sleep(50);
-            }
-        }
+        public void WaitFor(Func<bool> condition, int timeoutMs = 15000) => Wait.For(condition, timeoutMs);
 
         /// <summary>The screen now shown in the working area.</summary>
         public Control Screen => Get(() => Form.Controls[0].Controls[0].Controls[0]);

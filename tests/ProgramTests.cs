@@ -24,15 +24,8 @@ namespace QuadernoElettronico.Tests
             thread = new Thread(() => main.Invoke(null, null));
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (clock.ElapsedMilliseconds < 60000)
-            {
-                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault();
-                if (form != null)
-                    return form;
-                Thread.Sleep(100);
-            }
-            throw new TimeoutException("no form");
+            Wait.For(() => Application.OpenForms.Count > 0, 60000);
+            return Application.OpenForms.Cast<Form>().First();
         }
 
         private static void AssertStartShowsDemoForm(string dir)
@@ -132,14 +125,27 @@ namespace QuadernoElettronico.Tests
         internal static void Key(Control target, string key)
         {
             PointAt(target);
-            System.Diagnostics.Process.Start("xdotool", "key " + key).WaitForExit();
+            Xdotool("key " + key);
         }
 
         /// <summary>Real typing on the X display, through xdotool, into the target window.</summary>
         internal static void Type(Control target, string text)
         {
             PointAt(target);
-            System.Diagnostics.Process.Start("xdotool", "type \"" + text + "\"").WaitForExit();
+            Xdotool("type \"" + text + "\"");
+        }
+
+        /// <summary>Clicks the target with the pointer and waits until it has the focus.</summary>
+        internal static void ClickToFocus(Control target)
+        {
+            PointAt(target);
+            Xdotool("click 1");
+            Wait.For(() => UiThread.Get(() => target.Focused));
+        }
+
+        internal static void Xdotool(string arguments)
+        {
+            System.Diagnostics.Process.Start("xdotool", arguments).WaitForExit();
         }
 
         internal static void PointAt(Control target)
