@@ -83,8 +83,11 @@ namespace QuadernoElettronico.Tests
                 Assert.Equal("6", shown());
                 UiThread.Do(host.Control.NextPage);
                 Assert.Equal("6", shown());
+                // Fewer pages than the page shown: the pager moves to the last page there is.
+                UiThread.Do(() => host.Control.ControlsPerPage = 4);
+                Assert.Equal("4,5,6", shown());
                 UiThread.Do(host.Control.GoToFirstPage);
-                Assert.Equal("0,1,2", shown());
+                Assert.Equal("0,1,2,3", shown());
             }
         }
 
@@ -163,14 +166,27 @@ namespace QuadernoElettronico.Tests
         }
 
         [Fact]
-        public void TextLineControlHasNoBorderAndKeepsWhatIsTyped()
+        public void TextLineControlHasNoBorderKeepsWhatIsTypedAndIsUnderlined()
         {
-            using (var host = new Host<TextLineControl>(() => new TextLineControl { Width = 200 }))
+            using (var host = new Host<TextLineControl>(() => new TextLineControl { Width = 200, Location = new Point(40, 20) }))
             {
                 Assert.Equal(BorderStyle.None, UiThread.Get(() => host.Control.BorderStyle));
                 MainWindowTests.ClickToFocus(host.Control);
                 MainWindowTests.Type(host.Control, "riga");
                 Wait.For(() => UiThread.Get(() => host.Control.Text) == "riga");
+
+                // The bottom row on the screen is black across the whole control.
+                Rectangle bottom = UiThread.Get(() => host.Control.RectangleToScreen(
+                    new Rectangle(0, host.Control.Height - 1, host.Control.Width, 1)));
+                Wait.For(() =>
+                {
+                    using (var shot = new Bitmap(bottom.Width, 1))
+                    {
+                        using (Graphics g = Graphics.FromImage(shot))
+                            g.CopyFromScreen(bottom.Location, Point.Empty, bottom.Size);
+                        return Enumerable.Range(0, bottom.Width).All(x => Wait.SameColor(Color.Black, shot.GetPixel(x, 0)));
+                    }
+                }, 3000);
             }
         }
 
@@ -215,6 +231,13 @@ namespace QuadernoElettronico.Tests
             Assert.Equal("Roboto", font.FontFamily.Name);
             Assert.Equal(14, font.Size);
             Assert.Equal(GraphicsUnit.Point, font.Unit);
+
+            // The font still draws once the collector has run.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            using (var bitmap = new Bitmap(100, 30))
+            using (Graphics g = Graphics.FromImage(bitmap))
+                g.DrawString("Quaderno", font, Brushes.Black, 0, 0);
         }
 
         [Fact]
@@ -238,6 +261,18 @@ namespace QuadernoElettronico.Tests
                 Bitmap drawn = host.Drawn();
                 Assert.True(Wait.SameColor(Color.Blue, drawn.GetPixel(100, 70)));
                 Assert.True(Wait.SameColor(Color.Black, drawn.GetPixel(100, 90)));
+
+                // A changed axis, or a new one, redraws the chart: y 0..12 puts the red line at 70.
+                UiThread.Do(() => graph.YAxis.MaxValue = 12);
+                Wait.For(() => Wait.SameColor(Color.Red, host.Drawn().GetPixel(150, 70)));
+                UiThread.Do(() => graph.XAxis = new Axis { MaxValue = 6 });
+                Wait.For(() => Wait.SameColor(Color.White, host.Drawn().GetPixel(150, 70)));
+                UiThread.Do(() => graph.XAxis.MaxValue = 3);
+                Wait.For(() => Wait.SameColor(Color.Red, host.Drawn().GetPixel(150, 70)));
+
+                // Resized to 400 x 200, the chart is drawn again: the red line lies at y 145.
+                UiThread.Do(() => host.Control.Size = new Size(400, 200));
+                Wait.For(() => Wait.SameColor(Color.Red, host.Drawn().GetPixel(300, 145)));
             }
         }
     }

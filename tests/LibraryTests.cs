@@ -229,6 +229,10 @@ namespace QuadernoElettronico.Tests
             var reread = new Config();
             reread.ReadProperties(copy);
             Assert.Equal(12, reread.GetInt("pages"));
+
+            // A refused line fails the read, wherever it stands.
+            File.WriteAllText(file, "nome=Anna\nsenza uguale\nclasse=2\n");
+            Assert.False(new Config().ReadProperties(file));
         }
     }
 
@@ -269,10 +273,16 @@ namespace QuadernoElettronico.Tests
             SQLNGrams.TrainWordsNGramsFromCorpus(Temp.Reader(Corpus), db, new NGramsTrainingOptions(), null);
             using (var sql = new SQLNGrams(db))
                 LMDBNGrams.PopulateDBFromSQLNGrams(sql, dir);
-            LMDBNGrams.TrainWordsNGramsFromCorpus(Temp.Reader(Corpus + "il gatto salta\n"), dir, new NGramsTrainingOptions());
             using (var ngrams = new LMDBNGrams(dir))
             {
                 Assert.Equal("gatto", ngrams.GetMostLikelyContinuations("il").First());
+            }
+
+            string trained = Temp.NewDir();
+            LMDBNGrams.TrainWordsNGramsFromCorpus(Temp.Reader(Corpus + "il gatto salta\n"), trained, new NGramsTrainingOptions());
+            using (var ngrams = new LMDBNGrams(trained))
+            {
+                Assert.Equal("mangia", ngrams.GetMostLikelyContinuations("cane").First());
             }
         }
     }

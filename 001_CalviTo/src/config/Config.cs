@@ -35,7 +35,7 @@ namespace CalviTo.config
                     string line = null;
                     while ((line = SR.ReadLine()) != null)
                     {
-                        proccessed = this.parseLine(line);
+                        proccessed &= this.parseLine(line);
                     }
                 }
             }

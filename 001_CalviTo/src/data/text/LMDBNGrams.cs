@@ -84,7 +84,6 @@ namespace CalviTo.data.text
         {
             // Create data structure (for now built on a simple map)
             Dictionary<string, Dictionary<string, uint>> map = new Dictionary<string, Dictionary<string, uint>>();
-            // The database must already exist: _DumpMapToDb opens it without the Create flag.
             LMDBNGrams lmdb = new LMDBNGrams(path);
 
             // Process lines and populate map
@@ -277,7 +276,7 @@ namespace CalviTo.data.text
         {
             using (var tx = _environment.BeginTransaction())
             {
-                using (var ngramsDB = tx.OpenDatabase(NGRAMS_DB))
+                using (var ngramsDB = tx.OpenDatabase(NGRAMS_DB, new DatabaseConfiguration { Flags = DatabaseOpenFlags.Create }))
                 {
                     var compactedMap = _CompactMap(map);
 

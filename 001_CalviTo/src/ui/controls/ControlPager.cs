@@ -103,6 +103,7 @@ namespace CalviTo.ui.controls
             // Ceiling division with at least one page, e.g. 7 controls at 3 per page give (7 + 2)
             // / 3 = 3 pages.
             _totalPages = Math.Max(1, (_controls.Count + _controlsPerPage - 1) / _controlsPerPage);
+            _currentPage = Math.Min(_currentPage, _totalPages - 1);
             // With no controls the panel is left as it was.
             if (_controls.Count > 0)
             {

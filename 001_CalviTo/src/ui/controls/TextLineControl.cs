@@ -8,6 +8,8 @@ namespace CalviTo.ui.controls
     /// </summary>
     public class TextLineControl : TextBox
     {
+        private const int WM_PAINT = 0x000F;
+
         public TextLineControl()
         {
             BorderStyle = BorderStyle.None;
@@ -16,11 +18,29 @@ namespace CalviTo.ui.controls
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            Graphics g = e.Graphics;
+            _DrawLine(e.Graphics);
+        }
+
+        /// <summary>
+        /// A text box paints itself without OnPaint, so the line is drawn after each paint message.
+        /// </summary>
+        protected override void WndProc(ref Message m)
+        {
+            base.WndProc(ref m);
+            if (m.Msg == WM_PAINT)
+            {
+                using (Graphics g = CreateGraphics())
+                {
+                    _DrawLine(g);
+                }
+            }
+        }
+
+        private void _DrawLine(Graphics g)
+        {
             Pen p = new Pen(Color.Black, 1.0f);
-            // The line is drawn in client coordinates offset by Location.X, so it only spans the
-            // full width when the control sits at X = 0.
-            g.DrawLine(p, Location.X, Height - 1, Location.X + Width, Height - 1);
+            // Client coordinates: the line spans the control from its left edge.
+            g.DrawLine(p, 0, Height - 1, Width, Height - 1);
         }
     }
 }

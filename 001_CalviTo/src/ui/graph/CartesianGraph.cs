@@ -39,9 +39,12 @@ namespace CalviTo.ui.graph
         public CartesianGraph(Panel drawingPanel)
         {
             _drawingPanel = drawingPanel;
-            // A resize replaces both bitmaps, so the next paint shows a blank buffer until a
-            // redraw is requested.
-            _drawingPanel.Resize += (s, e) => _CreateBitmaps();
+            // A resize replaces both bitmaps, then the chart is drawn again at the new size.
+            _drawingPanel.Resize += (s, e) =>
+            {
+                _CreateBitmaps();
+                _RequestDrawChart();
+            };
             _drawingPanel.Paint += _DrawingPanelPaint;
             _CreateBitmaps();
             _Init();
@@ -73,6 +76,8 @@ namespace CalviTo.ui.graph
             set
             {
                 _XAxis = value;
+                _XAxis.AxisChangedEv += _OnAxisChanged;
+                _RequestDrawChart();
             }
         }
 
@@ -82,6 +87,8 @@ namespace CalviTo.ui.graph
             set
             {
                 _YAxis = value;
+                _YAxis.AxisChangedEv += _OnAxisChanged;
+                _RequestDrawChart();
             }
         }
 
@@ -94,6 +101,13 @@ namespace CalviTo.ui.graph
             _series2D = new List<IEnumerable<KeyValuePair<double, double>>>();
             _XAxis = new Axis();
             _YAxis = new Axis();
+            _XAxis.AxisChangedEv += _OnAxisChanged;
+            _YAxis.AxisChangedEv += _OnAxisChanged;
+        }
+
+        private void _OnAxisChanged(object sender, object e)
+        {
+            _RequestDrawChart();
         }
 
         /// <summary>
