@@ -90,6 +90,7 @@ namespace QuadernoElettronico.Tests
                 Assert.Equal(session.Globals.AppIcons.Headphones, session.Get(() => second.Image));
                 session.WaitFor(() => session.Get(() => second.Image) == session.Globals.AppIcons.Stop);
                 Assert.False(session.Get(() => first.Enabled));
+                Assert.Equal(session.Globals.AppIcons.Headphones, session.Get(() => first.Image));
                 session.WaitFor(() => session.All<Button>(b => b.Image == session.Globals.AppIcons.FourHeadphones).Count == 1);
                 Assert.Equal(session.Globals.AppIcons.Headphones, session.Get(() => second.Image));
                 Assert.Equal(session.Globals.Storage.GetAudioFileByNoteId(notes[1].Note.Id).AudioData, Played(session));
@@ -118,6 +119,8 @@ namespace QuadernoElettronico.Tests
             using (var session = new ProgramSession(ProgramSession.NewLicence(maxNotes: 2, maxSecs: 1)))
             {
                 Page page = OpenPage(session);
+                Func<System.Drawing.Rectangle> area = () => session.Get(() => session.Form.Controls[0].Controls[0].Bounds);
+                System.Drawing.Rectangle atStart = area();
                 session.Click(a => a.Analytics);
                 Assert.IsType<MinimizedUIControl>(session.Screen);
                 System.Drawing.Point corner = session.Get(() => session.Form.Location);
@@ -132,6 +135,7 @@ namespace QuadernoElettronico.Tests
 
                 session.Click(a => a.Study);
                 Assert.IsType<PageControl>(session.Screen);
+                Assert.Equal(atStart, area());
                 Assert.Single(session.All<NoteControl>());
             }
         }
@@ -151,6 +155,13 @@ namespace QuadernoElettronico.Tests
                 });
                 MainWindowTests.Key(session.Form, "space");
                 session.WaitFor(() => session.Get(() => clicks) > 0);
+
+                // Registered a second time, one key press still clicks once.
+                session.Do(() => session.Globals.KeyboardShortcuts.EnableClickWithKeyboard(button));
+                MainWindowTests.Key(session.Form, "space");
+                session.WaitFor(() => session.Get(() => clicks) > 1);
+                System.Threading.Thread.Sleep(300);
+                Assert.Equal(2, session.Get(() => clicks));
                 session.Do(() => session.Globals.KeyboardShortcuts.DisableClickWithKeyboard(button));
             }
         }

@@ -235,7 +235,8 @@ namespace QuadernoElettronico.Tests
                     doc.AddMainDocumentPart().Document = new W.Document(new W.Body(new W.Paragraph(new W.Run(new W.Text("Documento")))));
                 }
                 ChooseFileThrough(session, import, docx);
-                session.WaitFor(() => CurrentPage(session).Text == "Testo importatoDocumento");
+                // Each import starts on a new line after the text already there.
+                session.WaitFor(() => CurrentPage(session).Text == "Testo importato" + Environment.NewLine + "Documento");
 
                 string pdf = Path.Combine(session.Dir, "compito.pdf");
                 var builder = new UglyToad.PdfPig.Writer.PdfDocumentBuilder();
@@ -243,7 +244,7 @@ namespace QuadernoElettronico.Tests
                 builder.AddPage(UglyToad.PdfPig.Content.PageSize.A4).AddText("Pagina", 12, new UglyToad.PdfPig.Core.PdfPoint(50, 700), font);
                 File.WriteAllBytes(pdf, builder.Build());
                 ChooseFileThrough(session, import, pdf);
-                session.WaitFor(() => CurrentPage(session).Text == "Testo importatoDocumentoPagina");
+                session.WaitFor(() => CurrentPage(session).Text == string.Join(Environment.NewLine, "Testo importato", "Documento", "Pagina"));
             }
         }
 
@@ -291,8 +292,12 @@ namespace QuadernoElettronico.Tests
             {
                 OpenPage(session);
                 Page page = CurrentPage(session);
+                // Sized to the screen, as a window manager maximizes it.
+                session.Do(() => session.Form.Bounds = Screen.PrimaryScreen.Bounds);
                 session.Do(() => session.Globals.MainForm.GoToTextTTSControl(page));
-                session.Do(() => session.All<TextBox>().Single().Text = "Tutta la pagina");
+                TextBox text = session.All<TextBox>().Single();
+                Assert.True(session.Get(() => text.Parent.RectangleToScreen(text.Bounds).Right <= session.Screen.RectangleToScreen(session.Screen.ClientRectangle).Right));
+                session.Do(() => text.Text = "Tutta la pagina");
                 Assert.Equal("Tutta la pagina", CurrentPage(session).Text);
                 session.Click(a => a.Headphones);
                 session.WaitFor(() => session.Spoken().Contains("Tutta la pagina"));

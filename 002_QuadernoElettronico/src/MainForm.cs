@@ -305,6 +305,8 @@ namespace QuadernoElettronico
             double targetRatio = ((double)Screen.PrimaryScreen.Bounds.Width) / ((double)Screen.PrimaryScreen.Bounds.Height);
             double idealRatio = 1.6;
 
+            // Undoes the fill of the minimized mode; a 16:10 screen fills again below.
+            _mainControl.Dock = DockStyle.None;
             // The ratio is compared exactly. A 1920x1200 screen gives 1.6 and fills the form. Any
             // other ratio keeps one side full and derives the other.
             if (targetRatio == idealRatio)

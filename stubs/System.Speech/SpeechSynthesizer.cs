@@ -136,8 +136,9 @@ namespace System.Speech.Synthesis
                     if (_current != null && !_current.HasExited)
                         _current.Kill();
                 }
-                catch (InvalidOperationException)
+                catch (Exception e) when (e is InvalidOperationException || e is System.ComponentModel.Win32Exception)
                 {
+                    // The process ended before or while it was stopped.
                 }
             }
         }

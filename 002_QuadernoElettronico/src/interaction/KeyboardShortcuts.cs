@@ -20,11 +20,11 @@ public class KeyboardShortcuts {
     }
 
     /// <summary>
-    /// Only one button is kept; calling this again replaces the button and subscribes the handler a
-    /// second time, giving two clicks per key press.
+    /// Only one button is kept; calling this again replaces the button, with one click per key press.
     /// </summary>
     public void EnableClickWithKeyboard( Button b ) {
         _button = b;
+        _gkh.KeyDown -= _KeyDown;
         _gkh.KeyDown += _KeyDown;
     }
 

@@ -70,7 +70,8 @@ namespace QuadernoElettronico.ui
                 TextImporter importer = new TextImporter();
                 // The importer finishes on its own thread.
                 importer.ImportingFinished += (sender, text) =>
-                    CalviTo.ui.Utils.SafeUICrossThreadAction(() => _textBox.AppendText(text), this);
+                    CalviTo.ui.Utils.SafeUICrossThreadAction(() =>
+                        _textBox.AppendText(_textBox.TextLength > 0 ? System.Environment.NewLine + text : text), this);
                 importer.ImportTextAsync();
             };
             Controls.Add(importButton);

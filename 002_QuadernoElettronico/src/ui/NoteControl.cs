@@ -153,15 +153,15 @@ namespace QuadernoElettronico.ui
         }
 
         /// <summary>
-        /// Raises PlaybackEnded after re-enabling other notes, so a page-wide run can start the
-        /// next note with editing already enabled.
+        /// Raises PlaybackEnded after re-enabling other notes and showing the play icon again, so a
+        /// page-wide run can start the next note with editing already enabled.
         /// </summary>
         private void _OnPlaybackStopped(object sender, EventArgs e)
         {
             _audioButtonStatus = AudioButtonStatus.ReadyToPlay;
             _BroadcastEnableNoteEditing();
-            PlaybackEnded?.Invoke(this, null);
             _UpdateGUI();
+            PlaybackEnded?.Invoke(this, null);
         }
 
         /// <summary>

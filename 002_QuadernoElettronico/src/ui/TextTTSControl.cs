@@ -32,7 +32,7 @@ namespace QuadernoElettronico.ui
             };
             tbox.Font = _appGlobals.RobotoLabelFont;
             tbox.ScrollBars = ScrollBars.Vertical;
-            tbox.Size = new Size((int)(_appGlobals.MainForm.Size.Width * 0.90), (int)(_appGlobals.MainForm.Height * 0.78));
+            tbox.Size = new Size((int)(_appGlobals.MainControlSize.Width * 0.90), (int)(_appGlobals.MainControlSize.Height * 0.78));
             this.panel1.Controls.Add(tbox);
             Utils.PlaceControlAtRelativePosition(tbox, 0.05f, 0.05f);
 
