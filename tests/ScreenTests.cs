@@ -238,6 +238,11 @@ namespace QuadernoElettronico.Tests
                 // Each import starts on a new line after the text already there.
                 session.WaitFor(() => CurrentPage(session).Text == "Testo importato" + Environment.NewLine + "Documento");
 
+                // A file of a kind the importer does not know brings no text and adds nothing.
+                string rtf = Path.Combine(session.Dir, "appunti.rtf");
+                File.WriteAllText(rtf, "{\\rtf1 Appunti}");
+                ChooseFileThrough(session, import, rtf);
+
                 string pdf = Path.Combine(session.Dir, "compito.pdf");
                 var builder = new UglyToad.PdfPig.Writer.PdfDocumentBuilder();
                 var font = builder.AddStandard14Font(UglyToad.PdfPig.Fonts.Standard14Fonts.Standard14Font.Helvetica);

@@ -71,7 +71,7 @@ namespace QuadernoElettronico.ui
                 // The importer finishes on its own thread.
                 importer.ImportingFinished += (sender, text) =>
                     CalviTo.ui.Utils.SafeUICrossThreadAction(() =>
-                        _textBox.AppendText(_textBox.TextLength > 0 ? System.Environment.NewLine + text : text), this);
+                        _textBox.AppendText(_textBox.TextLength > 0 && text.Length > 0 ? System.Environment.NewLine + text : text), this);
                 importer.ImportTextAsync();
             };
             Controls.Add(importButton);
