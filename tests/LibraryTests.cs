@@ -40,6 +40,14 @@ namespace QuadernoElettronico.Tests
         }
     }
 
+    /// <summary>A stream that, as a pipe or a network stream may, gives one byte per Read.</summary>
+    internal class OneByteAtATimeStream : MemoryStream
+    {
+        public OneByteAtATimeStream(byte[] data) : base(data) { }
+
+        public override int Read(byte[] buffer, int offset, int count) => base.Read(buffer, offset, Math.Min(count, 1));
+    }
+
     public class LicenceTests
     {
         private static readonly RSAKeyGenerator Keys = new RSAKeyGenerator();
@@ -118,6 +126,10 @@ namespace QuadernoElettronico.Tests
 
             Assert.True(verifier.VerifySignature(data, signature));
             Assert.False(verifier.VerifySignature(Encoding.UTF8.GetBytes("quaderni"), signature));
+
+            var defaultKey = new System.Security.Cryptography.RSACryptoServiceProvider();
+            defaultKey.FromXmlString(new RSAKeyGenerator().GetXMLPublicKey());
+            Assert.Equal(2048, defaultKey.KeySize);
         }
 
         [Fact]
@@ -215,7 +227,7 @@ namespace QuadernoElettronico.Tests
         public void ConfigReadsWritesAndTypesItsProperties()
         {
             string file = Path.Combine(Temp.NewDir(), "app.set");
-            File.WriteAllText(file, "# comment\nname=quaderno\nactive=true\npages=12\nbad=x\n");
+            File.WriteAllText(file, "# comment\nname=quaderno\nactive=true\npages=12\nbad=x\nsum=1+1=2\n");
             var config = new Config();
             Assert.True(config.ReadProperties(file));
             Assert.Equal("quaderno", config.Get("name"));
@@ -223,6 +235,7 @@ namespace QuadernoElettronico.Tests
             Assert.Equal(12, config.GetInt("pages"));
             Assert.Null(config.GetInt("bad"));
             Assert.Null(config.Get("missing"));
+            Assert.Equal("1+1=2", config.Get("sum"));
 
             string copy = Path.Combine(Path.GetDirectoryName(file), "copy.set");
             Assert.True(config.WriteProperties(copy));
@@ -304,6 +317,17 @@ namespace QuadernoElettronico.Tests
             stream.Position = 0;
             TrieNode loaded = TrieNode.Deserialize(stream);
             Assert.True(root.Equals(loaded));
+            Assert.True(root.Equals(TrieNode.Deserialize(new OneByteAtATimeStream(stream.ToArray()))));
+
+            // A word that is also the prefix of a longer one is a continuation too.
+            TrieNode prefixes = TrieNode.ConstructFromWordList(Temp.Reader("cane\ncanestro\n"));
+            Assert.Equal(new[] { "ne", "nestro" }, ((CalviTo.text.prediction.IBasePredictor)prefixes).GetAllFullContinuations("ca").OrderBy(s => s));
+
+            // Read from a file that another reader holds open for reading only.
+            string file = Path.Combine(Temp.NewDir(), "trie.bin");
+            File.WriteAllBytes(file, stream.ToArray());
+            using (File.Open(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+                Assert.True(root.Equals(TrieNode.FromFile(file)));
 
             var node = new CalviTo.data.text.trie.TrieNode('c') { Child = new CalviTo.data.text.trie.TrieNode('a') { Final = true } };
             var dot = new MemoryStream();
@@ -323,10 +347,16 @@ namespace QuadernoElettronico.Tests
             Assert.True(manager.SaveTrieToFile(file));
 
             var loaded = new TrieManager();
-            Assert.True(loaded.LoadTrieFromFile(file));
+            using (File.Open(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+                Assert.True(loaded.LoadTrieFromFile(file));
             CalviTo.text.prediction.IBasePredictor predictor = loaded;
             Assert.Contains("casetta", predictor.GetAllFullContinuations("cas").Select(s => s.StartsWith("cas") ? s : "cas" + s));
             Assert.Contains('n', predictor.GetNextPossibleChars("ca"));
+            // At the start of a word every first letter may follow.
+            Assert.Equal(new[] { 'c', 'm' }, predictor.GetNextPossibleChars("").OrderBy(c => c));
+            Assert.Contains("mare", predictor.GetAllFullContinuations(""));
+
+            Assert.NotNull(CalviTo.data.text.trie.TrieNode.DeserializeFromStream(new OneByteAtATimeStream(File.ReadAllBytes(file))));
         }
     }
 

@@ -270,14 +270,14 @@ namespace CalviTo.config
 
             if (go)
             {
-                string[] parts = tLine.Split(new char[] { this.propertySeparator });
+                string[] parts = tLine.Split(new char[] { this.propertySeparator }, 2);
                 if (parts.Length == 2)
                 {
                     string part1 = parts[0].Trim();
                     string part2 = parts[1].Trim();
                     if (!part1.Equals("") && !part2.Equals(""))
                     {
-                        this.configs.Add(part1, part2);
+                        this.configs[part1] = part2;
                     }
                     else
                     {

@@ -26,6 +26,7 @@ namespace CalviTo.timers
         /// Each Start makes a new thread and token; calling it again without Stop leaves the
         /// earlier thread running.
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         public void Start()
         {
             actionPerformed = false;
@@ -38,6 +39,7 @@ namespace CalviTo.timers
             t.Start(cts.Token);
         }
 
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         public void Stop()
         {
             if (cts != null)

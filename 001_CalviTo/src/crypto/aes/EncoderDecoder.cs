@@ -325,7 +325,9 @@ namespace CalviTo.crypto.aes
                     using (CryptoStream cryptoStream = new CryptoStream(memStream, decryptor, CryptoStreamMode.Read))
                     {
                         byte[] buffer = new byte[data.Length];
-                        int read = cryptoStream.Read(buffer, 0, buffer.Length);
+                        int read = 0, n;
+                        while ((n = cryptoStream.Read(buffer, read, buffer.Length - read)) > 0)
+                            read += n;
                         Array.Resize(ref buffer, read);
 
                         return buffer;

@@ -54,7 +54,7 @@ namespace CalviTo.crypto.random
         public string GenerateRandomString(int minLength, int maxLength)
         {
             int interval = maxLength - minLength;
-            int rnd = interval != 0 ? Math.Abs(GenerateRandomInt32()) % interval : 0;
+            int rnd = interval != 0 ? (int)((uint)GenerateRandomInt32() % (uint)(interval + 1)) : 0;
             int stringLength = minLength + rnd;
 
             StringBuilder sb = new StringBuilder();

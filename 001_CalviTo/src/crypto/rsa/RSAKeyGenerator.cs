@@ -6,7 +6,7 @@ namespace CalviTo.crypto.rsa
     /// Generates an RSA store of private and public keys, and derives an xml token with said keys that can be used
     /// to set up an RSA cryptographic object.
     /// </summary>
-    /// <remarks>The default constructor provides a 512 bit private/public key</remarks>
+    /// <remarks>The default constructor provides a 2048 bit private/public key</remarks>
     public class RSAKeyGenerator
     {
         private int keySize;
@@ -16,7 +16,7 @@ namespace CalviTo.crypto.rsa
         /// Constructor of the keygen.
         /// </summary>
         public RSAKeyGenerator()
-            : this(512)
+            : this(2048)
         {
         }
 
@@ -29,7 +29,7 @@ namespace CalviTo.crypto.rsa
         /// <summary>
         /// Constructor of the keygen with a key size.
         /// </summary>
-        /// <param name="keySize">512 bits is the default</param>
+        /// <param name="keySize">2048 bits is the default</param>
         public RSAKeyGenerator(int keySize)
         {
             this.keySize = keySize;

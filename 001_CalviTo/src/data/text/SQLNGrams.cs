@@ -177,8 +177,7 @@ namespace CalviTo.data.text
         /// </summary>
         public static bool TrainCharactersNGramsFromCorpus(StreamReader corpusReader, string dbPath, NGramsTrainingOptions options, Action<string> msgCallback = null)
         {
-            // This instance is not disposed here, so its connection stays open after the method
-            // returns.
+            // The instance is disposed before returning, so its connection is closed.
             SQLNGrams ngrams = new SQLNGrams(dbPath);
             bool ret = false;
             Dictionary<Pair<string, string>, uint> map = new Dictionary<Pair<string, string>, uint>(kMaxInsertions);
@@ -246,6 +245,7 @@ namespace CalviTo.data.text
                 ngrams.mpDumpMapToDb(map);
                 ret = true;
             }
+            ngrams.Dispose();
             return ret;
         }
 
@@ -315,6 +315,7 @@ namespace CalviTo.data.text
                 ngrams.mpDumpMapToDb(map);
                 ret = true;
             }
+            ngrams.Dispose();
             return ret;
         }
 

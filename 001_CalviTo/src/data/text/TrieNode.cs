@@ -151,9 +151,9 @@ namespace CalviTo.data.text
         {
             List<string> ret = new List<string>();
             StringBuilder sb = new StringBuilder();
-            // A leaf yields its own symbol as a one-letter continuation; only leaves end a string,
-            // so terminal flags inside a path are not reported.
-            if (_child == null)
+            // A leaf or a terminal node yields its own symbol as a one-letter continuation, so a
+            // word that is also the prefix of a longer word is reported too.
+            if (_child == null || _terminal)
             {
                 sb.Clear();
                 sb.Append(_symbol);
@@ -566,7 +566,7 @@ namespace CalviTo.data.text
         {
             TrieNode ret;
             // FileMode.Open throws if the file does not exist; that exception is not caught here.
-            using (var fs = new FileStream(filename, FileMode.Open))
+            using (var fs = new FileStream(filename, FileMode.Open, FileAccess.Read))
             {
                 ret = Deserialize(fs);
             }
@@ -625,8 +625,11 @@ namespace CalviTo.data.text
             if (tag == kNotNullTrieTag)
             {
                 byte[] buffer = new byte[8];
-                // read symbol
-                val = reader.Read(buffer, 0, 2); // get two bytes
+                // read symbol; a Read may return fewer bytes than asked for, so it reads on
+                int n;
+                val = 0; // get two bytes
+                while (val < 2 && (n = reader.Read(buffer, val, 2 - val)) > 0)
+                    val += n;
                 if (val != 2)
                     throw new Exception();
                 char? symbol = BitSerialization.ByteArrayToCharLE(buffer, 0);
@@ -641,7 +644,9 @@ namespace CalviTo.data.text
                 ulong? frequency = new ulong?(0);
                 if (terminal_tag == kTerminalTag)
                 {
-                    val = reader.Read(buffer, 0, 8);
+                    val = 0;
+                    while (val < 8 && (n = reader.Read(buffer, val, 8 - val)) > 0)
+                        val += n;
                     if (val != 8)
                         throw new Exception();
                     frequency = BitSerialization.ByteArrayToULongLE(buffer, 0);

@@ -181,6 +181,7 @@ namespace CalviTo.ui.controls
             {
                 _ResizeLabel(g);
             }
+            g.Dispose();
         }
 
         /// <summary>
@@ -199,10 +200,14 @@ namespace CalviTo.ui.controls
                 }
                 else
                 {
+                    Font replaced = font;
                     font = _CreateFont(font.Size - 0.5f);
+                    replaced.Dispose();
                     if (font.Size <= 1.0f)
                     {
+                        replaced = font;
                         font = _CreateFont(font.Size);
+                        replaced.Dispose();
                         break;
                     }
                 }
@@ -217,6 +222,7 @@ namespace CalviTo.ui.controls
             {
                 Font font = _CreateFont(PreferredFontSize);
                 needsResize = !_SizeOk(g, font);
+                font.Dispose();
             }
             return needsResize;
         }

@@ -71,6 +71,7 @@ namespace CalviTo.ui.controls
         protected override void OnClick(EventArgs e)
         {
             Toggled = !Toggled;
+            base.OnClick(e);
         }
     }
 }

@@ -65,6 +65,10 @@ namespace CalviTo.ui.graph
             set
             {
                 _backgroundColor = value;
+                // A running render still paints with the old brush, so it ends before the brush
+                // is released.
+                _StopDrawingThread();
+                _backgroundBrush.Dispose();
                 _backgroundBrush = new SolidBrush(_backgroundColor);
                 _RequestDrawChart();
             }
@@ -124,6 +128,7 @@ namespace CalviTo.ui.graph
                 {
                     // A clone is swapped in rather than the drawing bitmap itself, so the next
                     // render cannot overwrite what Paint is showing.
+                    _DisplayBuffer?.Dispose();
                     _DisplayBuffer = (Bitmap)_DrawingBuffer.Clone();
                 }
                 _drawingPanel.Invalidate();
@@ -136,13 +141,15 @@ namespace CalviTo.ui.graph
         }
 
         /// <summary>
-        /// The drawing thread is joined before _DrawingBuffer is replaced, so a running render
-        /// never loses its bitmap mid-draw.
+        /// The drawing thread is joined before both bitmaps are replaced, so a running render
+        /// never loses its bitmap mid-draw nor publishes a copy of the old size afterwards.
         /// </summary>
         private void _CreateBitmaps()
         {
-            _DisplayBuffer = new Bitmap(_drawingPanel.Width, _drawingPanel.Height);
             _StopDrawingThread();
+            _DisplayBuffer?.Dispose();
+            _DisplayBuffer = new Bitmap(_drawingPanel.Width, _drawingPanel.Height);
+            _DrawingBuffer?.Dispose();
             _DrawingBuffer = new Bitmap(_drawingPanel.Width, _drawingPanel.Height);
         }
 

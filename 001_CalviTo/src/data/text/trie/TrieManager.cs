@@ -77,8 +77,12 @@ namespace CalviTo.data.text.trie
         public List<char> GetNextPossibleChars(string word)
         {
             // Each query starts from the root, so earlier navigation does not change the result.
+            // An empty prefix, as at the start of a word, puts the cursor above the root, whose
+            // children are then the first letters.
             this.ResetManagerState();
             this.NavigatePrefix(word);
+            if (word.Length == 0)
+                this._current = new TrieNode('\0') { Child = this.Root };
             return this.GetNextPossibleChars();
         }
 
@@ -93,6 +97,8 @@ namespace CalviTo.data.text.trie
         {
             this.ResetManagerState();
             this.NavigatePrefix(word);
+            if (word.Length == 0)
+                this._current = new TrieNode('\0') { Child = this.Root };
             return this.GetAllFullContinuations();
         }
 
@@ -106,6 +112,8 @@ namespace CalviTo.data.text.trie
         {
             this.ResetManagerState();
             this.NavigatePrefix(word);
+            if (word.Length == 0)
+                this._current = new TrieNode('\0') { Child = this.Root };
             return this.GetAllFirstFullContinuations();
         }
 
@@ -165,7 +173,7 @@ namespace CalviTo.data.text.trie
         public bool LoadTrieFromFile(string filename)
         {
             bool breturn = false;
-            using (var fs = File.Open(filename, FileMode.Open))
+            using (var fs = File.OpenRead(filename))
             {
                 // A trie that cannot be read sets Root to null, which also clears the cursor.
                 this.Root = CalviTo.data.text.trie.TrieNode.DeserializeFromStream(fs);

@@ -321,8 +321,10 @@ namespace CalviTo.data.text.trie
         {
             byte[] ret = new byte[length];
             // A single Read may return fewer bytes than asked for even before the end of the
-            // stream; a short read is treated as failure.
-            int read = stream.Read(ret, 0, length);
+            // stream, so it reads on; only the end of the stream before length bytes is failure.
+            int read = 0, n;
+            while (read < length && (n = stream.Read(ret, read, length - read)) > 0)
+                read += n;
             if (read != length)
                 ret = null;
             return ret;
