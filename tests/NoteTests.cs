@@ -97,6 +97,43 @@ namespace QuadernoElettronico.Tests
             }
         }
 
+        [Fact]
+        public void RecordingOrPlayingAgainReplacesTheRecordingOrPlaybackThatRuns()
+        {
+            using (var session = new ProgramSession(ProgramSession.NewLicence(maxNotes: 1, maxSecs: 2)))
+            {
+                OpenPage(session);
+                session.Click(a => a.Plus);
+                Note note = session.All<NoteControl>().Single().Note;
+                int stops = 0;
+                var recorder = session.Get(() => new QuadernoElettronico.audio.Recorder(note, session.Globals));
+                recorder.RecordingStopped += (s, e) => stops++;
+                session.Do(recorder.Record);
+                System.Threading.Thread.Sleep(300);
+                session.Do(recorder.Record);
+                System.Threading.Thread.Sleep(800);
+                session.Do(recorder.Stop);
+                session.WaitFor(() => stops > 0);
+                System.Threading.Thread.Sleep(300);
+                Assert.Equal(1, stops);
+                // The second recording is kept whole: about 0.8 s of 16000 bytes a second.
+                Assert.InRange(session.Globals.Storage.GetAudioFileByNoteId(note.Id).AudioData.Length, 9000, 20000);
+
+                Environment.SetEnvironmentVariable("QE_SPEAKER_WAV", null);
+                var player = session.Get(() => new QuadernoElettronico.audio.Player(note, session.Globals));
+                var clock = System.Diagnostics.Stopwatch.StartNew();
+                long endedAt = 0;
+                player.PlaybackStopped += (s, e) => { stops++; endedAt = clock.ElapsedMilliseconds; };
+                session.Do(player.Play);
+                session.Do(player.Play);
+                session.WaitFor(() => stops > 1);
+                System.Threading.Thread.Sleep(300);
+                Assert.Equal(2, stops);
+                // The second playback runs to the end of the recording.
+                Assert.InRange(endedAt, 700, 3000);
+            }
+        }
+
         private static Button LeftButton(ProgramSession session, NoteControl note)
         {
             return session.Get(() => ProgramSession.Descendants(note).OfType<Button>().First());

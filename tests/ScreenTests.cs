@@ -243,6 +243,15 @@ namespace QuadernoElettronico.Tests
                 File.WriteAllText(rtf, "{\\rtf1 Appunti}");
                 ChooseFileThrough(session, import, rtf);
 
+                // A file that another program keeps locked brings no text either, and the program goes on.
+                string locked = Path.Combine(session.Dir, "bloccato.txt");
+                File.WriteAllText(locked, "Bloccato");
+                using (File.Open(locked, FileMode.Open, FileAccess.Read, FileShare.None))
+                {
+                    ChooseFileThrough(session, import, locked);
+                    System.Threading.Thread.Sleep(1000);
+                }
+
                 string pdf = Path.Combine(session.Dir, "compito.pdf");
                 var builder = new UglyToad.PdfPig.Writer.PdfDocumentBuilder();
                 var font = builder.AddStandard14Font(UglyToad.PdfPig.Fonts.Standard14Fonts.Standard14Font.Helvetica);

@@ -990,6 +990,8 @@ namespace QuadernoElettronico
             Rewind?.Dispose();
             Exit?.Dispose();
             FourHeadphones?.Dispose();
+            Tick?.Dispose();
+            Close?.Dispose();
             Maximize?.Dispose();
             Minimize?.Dispose();
             Plus?.Dispose();

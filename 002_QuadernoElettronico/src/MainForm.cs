@@ -5,6 +5,7 @@ using QuadernoElettronico.ui.messages;
 using Message = QuadernoElettronico.ui.messages.Message;
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace QuadernoElettronico
@@ -240,8 +241,10 @@ namespace QuadernoElettronico
 
         private void _ChangeCurrentControl(Control control)
         {
-            // Clear detaches the previous screen but does not dispose it.
+            // Clear detaches the previous screen, which is then disposed.
+            var previous = _mainControl.Controls.Cast<Control>().ToList();
             _mainControl.Controls.Clear();
+            previous.ForEach(c => c.Dispose());
             _mainControl.Controls.Add(control);
         }
 

@@ -49,7 +49,7 @@ namespace System.Speech.Synthesis
         public VoiceInfo VoiceInfo { get; }
     }
 
-    public class SpeechSynthesizer
+    public class SpeechSynthesizer : IDisposable
     {
         private const string kEspeak = "espeak-ng";
         private const string kOutDirVariable = "QE_SPEECH_OUT_DIR";
@@ -141,6 +141,12 @@ namespace System.Speech.Synthesis
                     // The process ended before or while it was stopped.
                 }
             }
+        }
+
+        /// <summary>Drops what is still to be said and stops the utterance being said.</summary>
+        public void Dispose()
+        {
+            SpeakAsyncCancelAll();
         }
 
         private string _BuildArguments(string text)

@@ -27,6 +27,8 @@ public class Player {
 
         AudioFile? audioFile = _appGlobals.Storage.GetAudioFileByNoteId( _note.Id );
         if( audioFile != null ) {
+            // The device replaced here no longer reports its stop, which would release the new one.
+            if( _waveOut != null ) _waveOut.PlaybackStopped -= _PlaybackStopped;
             _waveOut?.Dispose();
             _waveOut = new WaveOutEvent();
             _waveOut.PlaybackStopped += _PlaybackStopped;

@@ -28,14 +28,20 @@ public class Recorder {
 
     public void Record() {
 
+        // The device replaced here no longer delivers data or reports its stop into the new recording.
+        if( _waveIn != null ) {
+            _waveIn.DataAvailable -= _OnDataAvailable;
+            _waveIn.RecordingStopped -= _OnRecordingStopped;
+        }
         _waveIn?.Dispose();
         _waveIn = new WaveInEvent();
         _waveIn.DataAvailable += _OnDataAvailable;
         _waveIn.RecordingStopped += _OnRecordingStopped;
 
+        // The writer finishes its header in the stream, so it is released before the stream.
+        _writer?.Dispose();
         _memStream?.Dispose();
         _memStream = new MemoryStream();
-        _writer?.Dispose();
         _writer = new WaveFileWriter( _memStream, _waveIn.WaveFormat );
 
         _waveIn.StartRecording();

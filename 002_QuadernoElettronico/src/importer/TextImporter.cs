@@ -47,9 +47,16 @@ public class TextImporter {
         }
     }
 
+    /// <summary>
+    /// A file that cannot be read or extracted imports no text instead of ending the program.
+    /// </summary>
     void _ImportAsync() {
 
-        var s = _ImportFile();
+        var s = "";
+        try {
+            s = _ImportFile();
+        } catch( Exception ) {
+        }
         ImportingFinished?.Invoke(this, s);
     }
 

@@ -66,7 +66,9 @@ namespace QuadernoElettronico.ui
         
         public void InitControl()
         {
+            var previous = Controls.Cast<Control>().ToList();
             Controls.Clear();
+            previous.ForEach(c => c.Dispose());
             
 
             FlowLayoutPanel flp = new FlowLayoutPanel();

@@ -115,6 +115,9 @@ namespace QuadernoElettronico.ui
         /// </summary>
         private void _PlaybackEnded(object sender, EventArgs e)
         {
+            // A note played on its own, or a run already stopped, goes no further.
+            if (!_currentlyPlayingAll.GetValue())
+                return;
             int? playableIndex = _GetNextPlayableIndex();
 
             if (playableIndex != null)
@@ -135,7 +138,9 @@ namespace QuadernoElettronico.ui
         /// </summary>
         public void InitControl()
         {
+            var previous = flowLayoutPanel1.Controls.Cast<Control>().ToList();
             flowLayoutPanel1.Controls.Clear();
+            previous.ForEach(c => c.Dispose());
             _noteControls.Clear();
 
             _notes = _appGlobals.Storage.GetNotesByPageId(_page.Id).ToList();

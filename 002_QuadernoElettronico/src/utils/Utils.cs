@@ -13,8 +13,10 @@ namespace QuadernoElettronico.utils
         /// </summary>
         public static List<InstalledVoice> GetEnabledVoices()
         {
+            SpeechSynthesizer synthesizer = new SpeechSynthesizer();
             System.Collections.ObjectModel.ReadOnlyCollection<InstalledVoice> installedVoices =
-                new SpeechSynthesizer().GetInstalledVoices();
+                synthesizer.GetInstalledVoices();
+            synthesizer.Dispose();
 
             return installedVoices.Where(x => x.Enabled).ToList();
         }
