@@ -5,7 +5,6 @@ using QuadernoElettronico.ui.messages;
 using Message = QuadernoElettronico.ui.messages.Message;
 using System;
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 
 namespace QuadernoElettronico
@@ -241,10 +240,8 @@ namespace QuadernoElettronico
 
         private void _ChangeCurrentControl(Control control)
         {
-            // Clear detaches the previous screen, which is then disposed.
-            var previous = _mainControl.Controls.Cast<Control>().ToList();
-            _mainControl.Controls.Clear();
-            previous.ForEach(c => c.Dispose());
+            // The previous screen is detached and disposed.
+            Utils.ClearAndDisposeControls(_mainControl.Controls);
             _mainControl.Controls.Add(control);
         }
 

@@ -66,9 +66,7 @@ namespace QuadernoElettronico.ui
         
         public void InitControl()
         {
-            var previous = Controls.Cast<Control>().ToList();
-            Controls.Clear();
-            previous.ForEach(c => c.Dispose());
+            Utils.ClearAndDisposeControls(Controls);
             
 
             FlowLayoutPanel flp = new FlowLayoutPanel();

@@ -138,9 +138,7 @@ namespace QuadernoElettronico.ui
         /// </summary>
         public void InitControl()
         {
-            var previous = flowLayoutPanel1.Controls.Cast<Control>().ToList();
-            flowLayoutPanel1.Controls.Clear();
-            previous.ForEach(c => c.Dispose());
+            Utils.ClearAndDisposeControls(flowLayoutPanel1.Controls);
             _noteControls.Clear();
 
             _notes = _appGlobals.Storage.GetNotesByPageId(_page.Id).ToList();

@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Drawing.Text;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace QuadernoElettronico.ui
@@ -40,6 +41,16 @@ namespace QuadernoElettronico.ui
             pos.X = (int)(parentClientRect.Width * xRel);
             pos.Y = (int)(parentClientRect.Height * yRel);
             control.Location = pos;
+        }
+
+        /// <summary>
+        /// Detaches the controls of the collection, as Clear does, and disposes them.
+        /// </summary>
+        internal static void ClearAndDisposeControls(Control.ControlCollection controls)
+        {
+            var previous = controls.Cast<Control>().ToList();
+            controls.Clear();
+            previous.ForEach(c => c.Dispose());
         }
 
         internal static Button CreateStandardButton(Bitmap icon)
